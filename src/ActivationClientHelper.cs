@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Security.Cryptography;
-using Cyriza.WinApp.GrowthCurve;
+using Cyriza.WinApp.GrowthCurve.Utility;
 using System.Text.RegularExpressions;
 
 namespace Cyriza.WinApp.GrowthCurve

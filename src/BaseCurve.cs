@@ -61,7 +61,7 @@ namespace Cyriza.WinApp.GrowthCurve
 
                 switch (curveSegment.Type)
                 {
-                    case CurveSegmentType.Polyline:
+                    case CurveSegmentType.PolyLine:
                         points = curveSegment.Points.ToArray();
                         for (int i = 0; i < points.Length; i++)
                         {

@@ -39,7 +39,7 @@ namespace Cyriza.WinApp.GrowthCurve
 
             if (chi == null)
             {
-                chi = new ChildModel(Guid.NewGuid(), string.Empty, DateTime.Now, (byte)GrowthCurveHelper.Gender.Female);
+                chi = new ChildModel(Guid.NewGuid(), string.Empty, DateTime.Now, (byte)Sex.Female);
             }
 
             // BeginEdit lets CancelEdit restore the original values if the dialog is cancelled or

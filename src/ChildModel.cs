@@ -1,6 +1,5 @@
 using System;
 using System.Data.Common;
-using System.Data.SqlServerCe;
 using System.Data.SqlClient;
 using System.ComponentModel;
 

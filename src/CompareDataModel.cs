@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlServerCe;
 using System.ComponentModel;
 
 namespace Cyriza.WinApp.GrowthCurve

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Cyriza.Framework;
 using Microsoft.Win32;
 
 namespace Cyriza.WinApp.GrowthCurve

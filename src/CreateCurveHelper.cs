@@ -36,7 +36,7 @@ namespace Cyriza.WinApp.GrowthCurve
             // && binds tighter than ||, so this reads: SD chart with no +3SD curve, or percentile
             // chart with no 97th curve, or no growth data at all. Any of these shows the
             // placeholder.
-            if (model.CurveMethod == CalculateMethod.SD && model.ThreeSD.Count == 0 || model.CurveMethod == CalculateMethod.Pencentile && model.Ninetyseventh.Count == 0 || model.GrowthData.Count == 0)
+            if (model.CurveMethod == CalculateMethod.zscore && model.ThreeSD.Count == 0 || model.CurveMethod == CalculateMethod.Pencentile && model.Ninetyseventh.Count == 0 || model.GrowthData.Count == 0)
             {
                 CreateNoDataTitle(canvasWidth, canvasHeight, curveCanvas);
                 MeasuredCanvas(canvasWidth, canvasHeight, shouldMeasured, curveCanvas);
@@ -100,7 +100,7 @@ namespace Cyriza.WinApp.GrowthCurve
                 CreateMiddleLine(curveAreaLeft, curveAreaBottom, curveAreaWidth, curveAreaHeight, xMinValue, xMaxValue, xUnitPixel, curveCanvas);
             }
 
-            if (model.CurveMethod == CalculateMethod.SD)
+            if (model.CurveMethod == CalculateMethod.zscore)
             {
                 CreateBaseCurve(convertModel.ThreeSD, Colors.Black, curveArea);
                 CreateBaseCurve(convertModel.TwoSD, Colors.Red, curveArea);
@@ -159,7 +159,7 @@ namespace Cyriza.WinApp.GrowthCurve
         {
             GrowthCurveConvertModel convertModel = new GrowthCurveConvertModel();
 
-            if (model.CurveMethod == CalculateMethod.SD)
+            if (model.CurveMethod == CalculateMethod.zscore)
             {
                 ConvertBaseCurveSegment(model.ThreeSD, convertModel.ThreeSD, xMinValue, xMaxValue, yMinValue, xUnitPixel, yUnitPixel, xStartPixel, yStartPixel);
                 ConvertBaseCurveSegment(model.TwoSD, convertModel.TwoSD, xMinValue, xMaxValue, yMinValue, xUnitPixel, yUnitPixel, xStartPixel, yStartPixel);
@@ -274,7 +274,7 @@ namespace Cyriza.WinApp.GrowthCurve
 
         private void CreateBaseCurveTitles(CalculateMethod curveMethod, GrowthCurveConvertModel convertedModel, Canvas curveCanvas)
         {
-            if (curveMethod == CalculateMethod.SD)
+            if (curveMethod == CalculateMethod.zscore)
             {
                 CreateSingleBaseCurveTitle(convertedModel.ThreeSD, Colors.Black, "+3SD", curveCanvas);
                 CreateSingleBaseCurveTitle(convertedModel.TwoSD, Colors.Red, "+2SD", curveCanvas);
@@ -856,13 +856,13 @@ namespace Cyriza.WinApp.GrowthCurve
             titleSb.Append(model.Child.NickName);
             // Only the all-points view appends age and score; other views just name the chart as
             // the child's growth curve.
-            if (model.CurvePoint == CalculatePoint.AllPoint)
+            if (model.CurvePoint == CalculatePoint.Multiple)
             {
                 titleSb.Append(",");
                 titleSb.Append("年龄: ");
                 titleSb.Append(WhoHelper.CalculateAge(model.VisitCard.MeasureDate, model.Child.BirthDate));
                 titleSb.Append(", ");
-                titleSb.Append(model.CurveMethod == CalculateMethod.SD ? "Z 评分: " : "百分比分数: ");
+                titleSb.Append(model.CurveMethod == CalculateMethod.zscore ? "Z 评分: " : "百分比分数: ");
                 titleSb.Append(GetGrowthCurveCurrentNodeZscoreOrPercentile(model));           
             }
             else
@@ -927,7 +927,7 @@ namespace Cyriza.WinApp.GrowthCurve
             string zFormat = "0.00";
             string percentileFormat = "0.0"; //不显示百分号
 
-            if (method == CalculateMethod.SD)
+            if (method == CalculateMethod.zscore)
             {
                 if (zscore != null)
                 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using System.Data.SqlServerCe;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -287,7 +286,7 @@ namespace Cyriza.WinApp.GrowthCurve
         /// </summary>
         /// <param name="propertyNames">指定验证的属性</param>
         /// <returns>如果数据成功，则返回true,否则返回false</returns>
-        public bool IsValid(string[] propertyNames)
+        public bool IsValid(params string[] propertyNames)
         {
             bool result = false;
             // Errors from every property are cleared before validating, even when only some

@@ -150,3 +150,245 @@ namespace Cyriza.WinApp.GrowthCurve
         f0to5 = 4
     }
 }
+
+namespace Cyriza.WinApp.GrowthCurve
+{
+    /// <summary>
+    /// 数据模型状态
+    /// </summary>
+    public enum ModelState
+    {
+        /// <summary>
+        /// 无数据或加载失败
+        /// </summary>
+        Invalid,
+
+        /// <summary>
+        /// 数据有效
+        /// </summary>
+        Valid,
+
+        /// <summary>
+        /// 正在后台获取数据
+        /// </summary>
+        Fetching
+    }
+
+    /// <summary>
+    /// 数据库版本比较结果，即 GrowthCurveHelper.CheckDatabaseVersion 的返回值
+    /// </summary>
+    public enum UpgradeResult
+    {
+        /// <summary>
+        /// 版本相同
+        /// </summary>
+        Equal = 1,
+
+        /// <summary>
+        /// 数据库版本低于要求的版本
+        /// </summary>
+        Lower = 2
+    }
+
+    /// <summary>
+    /// 性别
+    /// </summary>
+    public enum Sex : byte
+    {
+        /// <summary>
+        /// 男孩
+        /// </summary>
+        Male = 1,
+
+        /// <summary>
+        /// 女孩
+        /// </summary>
+        Female = 2
+    }
+
+    /// <summary>
+    /// 是否（1=是；2=否）
+    /// </summary>
+    public enum YesOrNo : byte
+    {
+        /// <summary>
+        /// 是
+        /// </summary>
+        Yes = 1
+    }
+
+    /// <summary>
+    /// 大运动发育里程碑
+    /// </summary>
+    public enum MilestoneType
+    {
+        /// <summary>
+        /// 坐直
+        /// </summary>
+        SittingWithoutSupport,
+
+        /// <summary>
+        /// 站立(有支撑)
+        /// </summary>
+        StandingWithAssistance,
+
+        /// <summary>
+        /// 爬行(用手和膝盖)
+        /// </summary>
+        CrawlingWithHandAndKnees,
+
+        /// <summary>
+        /// 行走(有支撑)
+        /// </summary>
+        WalkingWithAssistance,
+
+        /// <summary>
+        /// 站立
+        /// </summary>
+        StandingAlone,
+
+        /// <summary>
+        /// 行走
+        /// </summary>
+        WalkingAlone
+    }
+
+    /// <summary>
+    /// 导出状态（0 初始化 1 开始导出 2 导出成功 3 导出失败）
+    /// </summary>
+    public enum EnumExportStatus
+    {
+        Ready = 0,
+        Exporting = 1,
+        ExportSuccessed = 2,
+        ExportError = 3
+    }
+
+    /// <summary>
+    /// 导入状态
+    /// </summary>
+    public enum ModelImportStatus
+    {
+        Ready = 0,
+        Importing = 1,
+        Finished = 2,
+        Error = 3
+    }
+
+    /// <summary>
+    /// 食物查询方式
+    /// </summary>
+    public enum NutrientsSearchMode
+    {
+        /// <summary>
+        /// 按营养素含量
+        /// </summary>
+        Nutrient,
+
+        /// <summary>
+        /// 按食物分类
+        /// </summary>
+        FoodCategory,
+
+        /// <summary>
+        /// 按食物名称
+        /// </summary>
+        FoodName
+    }
+
+    /// <summary>
+    /// 按营养素含量排序的营养素，成员名即 FoodNutrition 表的列名
+    /// </summary>
+    public enum NutrientsSortName
+    {
+        /// <summary>
+        /// 能量(kcal)
+        /// </summary>
+        Energy
+    }
+
+    /// <summary>
+    /// 按营养素含量排序的方向
+    /// </summary>
+    public enum NutrientsSortDirection
+    {
+        Ascending,
+        Descending
+    }
+
+    /// <summary>
+    /// 体力活动水平
+    /// </summary>
+    public enum PALGroup
+    {
+        /// <summary>
+        /// 轻体力活动
+        /// </summary>
+        Light = 1,
+
+        /// <summary>
+        /// 中体力活动
+        /// </summary>
+        Middle = 2,
+
+        /// <summary>
+        /// 重体力活动
+        /// </summary>
+        Heavy = 3
+    }
+
+    /// <summary>
+    /// 儿童人群分组，值为 PopulationGroup 表的 popg_iId
+    /// </summary>
+    public enum ChildPopulationGroup
+    {
+        腹内12月 = 1010,
+        腹外1_6岁 = 1020,
+        腹外7_12岁 = 1030,
+        腹外13_18岁 = 1040
+    }
+
+    /// <summary>
+    /// 妈妈人群分组，值为 PopulationGroup 表的 popg_iId
+    /// </summary>
+    public enum MotherPopulationGroup
+    {
+        孕早期19_49岁 = 2010,
+        孕中期19_49岁 = 2020,
+        孕晚期19_49岁 = 2030,
+        哺乳期19_49岁 = 2040
+    }
+
+    /// <summary>
+    /// 食物大类，值为 FoodCategory 表中大类的 FoodCategory_iId：小类编号的前两位（见 FoodHelper 的
+    /// 小类编号），所以菌藻归在蔬菜类下（2540），蛋类与畜禽肉类同在 45 之下（4510 鸡蛋）。
+    /// </summary>
+    public enum FoodCategory
+    {
+        乳类及制品 = 10,
+        谷类及制品 = 20,
+        蔬菜类及制品 = 25,
+        菌藻类 = 25,
+        水果类及制品 = 30,
+        坚果种子类 = 40,
+        畜禽肉类及制品 = 45,
+        蛋类及制品 = 45,
+        水产品类及制品 = 50
+    }
+}
+
+namespace Cyriza.WinApp.GrowthCurve.DomainModel
+{
+    /// <summary>
+    /// 数据库表名
+    /// </summary>
+    public static class Table
+    {
+        public const string PopulationGroup = "PopulationGroup";
+        public const string FoodCategory = "FoodCategory";
+        public const string Food = "Food";
+        public const string FoodArrangement = "FoodArrangement";
+        public const string FoodList = "FoodList";
+        public const string FoodNutrition = "FoodNutrition";
+    }
+}

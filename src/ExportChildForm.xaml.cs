@@ -45,7 +45,7 @@ namespace Cyriza.WinApp.GrowthCurve
             if (e.PropertyName == "ExportStatus")
             {
                 String msg = "";
-                switch (this._model.ExportStatus) {
+                switch ((EnumExportStatus)this._model.ExportStatus) {
                     case EnumExportStatus.Ready:
                         OkButton.IsEnabled = true;
                         CancelButton.IsEnabled = true;

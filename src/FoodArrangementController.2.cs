@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading;
 
-using Cyriza.WinApp.GrowthCurve.DAL;
 
 namespace Cyriza.WinApp.GrowthCurve
 {

@@ -749,10 +749,10 @@ namespace Cyriza.WinApp.GrowthCurve
         {
             switch (direction)
             {
-                case NutrientsSortDirection.ASC:
+                case NutrientsSortDirection.Ascending:
                     return "ASC";
                 default:
-                    // Any value other than ASC, including undefined values, maps to DESC.
+                    // Any value other than Ascending, including undefined values, maps to DESC.
                     return "DESC";
             }
         }

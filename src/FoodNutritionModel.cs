@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Cyriza.Common.WPF_Client.Data;
-using Cyriza.WinApp.GrowthCurve.DataAccess.FoodDAO;
-using Cyriza.WinApp.GrowthCurve.DataAccess.RNIDAO;
 using System.Data;
 using System.Threading;
-using Cyriza.Common.WPF_Client.DAL;
-using Cyriza.Common.Helper;
 using System.Windows;
 
 namespace Cyriza.WinApp.GrowthCurve

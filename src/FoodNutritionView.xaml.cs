@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.DataVisualization.Charting;
-using System.Windows.Controls.DataVisualization;
-using Cyriza.WinApp.GrowthCurve.Utility;
 
 namespace Cyriza.WinApp.GrowthCurve
 {

@@ -139,7 +139,7 @@ namespace Cyriza.WinApp.GrowthCurve
         /// reset.
         /// </summary>
         private void ClearData(CalculateType? type) {
-            if (type == null || type == CalculateType.Weight)
+            if (type == null || type == CalculateType.WFA)
             {
                 WFAState = 0;
                 WFAAssessment = "<空>";
@@ -150,12 +150,12 @@ namespace Cyriza.WinApp.GrowthCurve
                 LHFAState = 0;
                 LHFAAssessment = "<空>";
             }
-            if (type == null || type == CalculateType.Weight || type == CalculateType.HFA)
+            if (type == null || type == CalculateType.WFA || type == CalculateType.HFA)
             {
                 WFLHState = 0;
                 WFLHAssessment = "<空>";
             }
-            if (type == null || type == CalculateType.Weight || type == CalculateType.HFA)
+            if (type == null || type == CalculateType.WFA || type == CalculateType.HFA)
             {
                 BMIState = 0;
                 BMIAssessment = "<空>";

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using System.Windows.Controls.DataVisualization.Charting;
 using Microsoft.Win32;
 using System.ComponentModel;
 

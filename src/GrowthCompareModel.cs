@@ -4,8 +4,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 
-using Cyriza.Framework;
-using Cyriza.WinApp.CoreBase;
 
 namespace Cyriza.WinApp.GrowthCurve
 {

@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Forms;
-using Microsoft.Windows.Controls;
-using Microsoft.Windows.Controls.Primitives;
 
 namespace Cyriza.WinApp.GrowthCurve
 {

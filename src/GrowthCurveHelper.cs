@@ -7,10 +7,8 @@ using System.Windows.Media;
 using System.Data;
 using System.Data.SqlTypes;
 using System.Data.SqlClient;
-using System.Data.SqlServerCe;
 using System.Security.Principal;
 
-using Microsoft.VisualBasic.Devices;
 using System.Windows.Forms;
 using System.Reflection;
 

@@ -6,12 +6,6 @@ using System.Threading;
 using System.Data;
 using System.Windows.Threading;
 
-public enum CurvePeriodType
-{
-    f0to2 = 2,
-    f0to5 = 5,
-}
-
 namespace Cyriza.WinApp.GrowthCurve
 {
     /// <summary>
@@ -528,7 +522,7 @@ namespace Cyriza.WinApp.GrowthCurve
                 BaseCurveRawSegment fifteenth = new BaseCurveRawSegment();
                 BaseCurveRawSegment third = new BaseCurveRawSegment();
                 //计算方法
-                if (CurveMethod == CalculateMethod.StandardSD)
+                if (CurveMethod == CalculateMethod.zscore)
                 {
                     threeSD.Type = segmentType;
                     threeSD.HasStartPoint = hasStartPoint;
@@ -584,7 +578,7 @@ namespace Cyriza.WinApp.GrowthCurve
                         l = (double)row["L"];
                         m = (double)row["M"];
                         s = (double)row["S"];
-                        if (CurveMethod == CalculateMethod.StandardSD)
+                        if (CurveMethod == CalculateMethod.zscore)
                         {
                             this.AddRawPoint(days, 3, l, m, s, threeSD);
                             this.AddRawPoint(days, 2, l, m, s, twoSD);
@@ -615,7 +609,7 @@ namespace Cyriza.WinApp.GrowthCurve
                 //保存从该节点开始的偏差数据
                 if (hasData)
                 {
-                    if (CurveMethod == CalculateMethod.StandardSD)
+                    if (CurveMethod == CalculateMethod.zscore)
                     {
                         this.ThreeSD.Add(threeSD);
                         this.TwoSD.Add(twoSD);
@@ -765,7 +759,7 @@ namespace Cyriza.WinApp.GrowthCurve
             // Clears the previous points before rebuilding, so each call replaces the plotted
             // measurements rather than adding to them.
             this.GrowthData.Clear();
-            if (this.CurvePoint == CalculatePoint.CurrentNode)
+            if (this.CurvePoint == CalculatePoint.Single)
             {
                 // In CurrentNode mode only VisitCard is plotted, so it must be set. Otherwise
                 // every card in VisitCardsView is plotted, each as its own one-point segment.

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections.Generic;
 using System.Threading;
 
-using Cyriza.WinApp.GrowthCurve.DAL;
 
 namespace Cyriza.WinApp.GrowthCurve
 {

@@ -48,7 +48,7 @@ namespace Cyriza.WinApp.GrowthCurve
             if (e.PropertyName == "ImportStatus")
             {
                 string message = "";
-                switch (_model.ImportStatus)
+                switch ((ModelImportStatus)_model.ImportStatus)
                 {
                     case ModelImportStatus.Ready:
                         OkButton.IsEnabled = true;

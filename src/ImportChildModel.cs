@@ -87,7 +87,7 @@ namespace Cyriza.WinApp.GrowthCurve
             // SourceFilePath changes while the import runs.
             StateObject so = new StateObject();
             so.sourceFilePath = SourceFilePath;
-            ImportStatus = (int)ImportState.Importing;
+            ImportStatus = (int)ModelImportStatus.Importing;
             ErrorDescription = "正在导入儿童数据，请稍候...";
             //开始一个线程，返回数据
             bool result = ThreadPool.QueueUserWorkItem(new WaitCallback(StartImportCallback), so);
@@ -175,11 +175,11 @@ namespace Cyriza.WinApp.GrowthCurve
                     }
                 }
                 // Reached only when every node was processed without an exception.
-                importStatus = (int)ImportState.Imported;
+                importStatus = (int)ModelImportStatus.Finished;
             }
             catch (Exception ex)
             {
-                importStatus = (int)ImportState.WithError;
+                importStatus = (int)ModelImportStatus.Error;
                 // Every failure, whatever its cause, is reported with this same code; the
                 // exception message carries the detail.
                 errorCode = "-111";

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Data.SqlServerCe;
 using System.Data.Common;
 
 namespace Cyriza.WinApp.GrowthCurve

@@ -56,7 +56,7 @@ namespace Cyriza.WinApp.GrowthCurve
             // Lets the model's IDataErrorInfo indexer flag an invalid date on the picker.
             binding.ValidatesOnDataErrors = true;
             binding.ValidatesOnExceptions = true;
-            this.DateTextBox.SetBinding(Microsoft.Windows.Controls.DatePicker.SelectedDateProperty, binding);
+            this.DateTextBox.SetBinding(DatePicker.SelectedDateProperty, binding);
         }
 
         #region Helper methods

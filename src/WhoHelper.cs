@@ -364,30 +364,30 @@ namespace Cyriza.WinApp.GrowthCurve
                     {
                         if ((byte)curvePeriod == (byte)CurvePeriodType.f0to6)
                         {
-                            value = (method == CalculateMethod.Zscore) ? 13d : 12d;
+                            value = (method == CalculateMethod.zscore) ? 13d : 12d;
                         }
                         else if (curvePeriod == CurvePeriodType.f0to2 || curvePeriod == CurvePeriodType.f6to2)
                         {
-                            value = (method == CalculateMethod.Zscore) ? 20d : 17d;
+                            value = (method == CalculateMethod.zscore) ? 20d : 17d;
                         }
                         else
                         {
-                            value = (method == CalculateMethod.Zscore) ? 30d : 26d;
+                            value = (method == CalculateMethod.zscore) ? 30d : 26d;
                         }
                     }
                     else
                     {
                         if ((byte)curvePeriod == (byte)CurvePeriodType.f0to6)
                         {
-                            value = (method == CalculateMethod.Zscore) ? 12.5d : 11.5d;
+                            value = (method == CalculateMethod.zscore) ? 12.5d : 11.5d;
                         }
                         else if (curvePeriod == CurvePeriodType.f0to2 || curvePeriod == CurvePeriodType.f6to2)
                         {
-                            value = (method == CalculateMethod.Zscore) ? 19d : 16d;
+                            value = (method == CalculateMethod.zscore) ? 19d : 16d;
                         }
                         else
                         {
-                            value = (method == CalculateMethod.Zscore) ? 32d : 26.5d;
+                            value = (method == CalculateMethod.zscore) ? 32d : 26.5d;
                         }
                     }
                     break;
@@ -396,51 +396,51 @@ namespace Cyriza.WinApp.GrowthCurve
                     {
                         if ((byte)curvePeriod == (byte)CurvePeriodType.f0to6)
                         {
-                            value = (method == CalculateMethod.Zscore) ? 80d : 78d;
+                            value = (method == CalculateMethod.zscore) ? 80d : 78d;
                         }
                         else if (curvePeriod == CurvePeriodType.f0to2 || curvePeriod == CurvePeriodType.f6to2)
                         {
-                            value = (method == CalculateMethod.Zscore) ? 105d : 100d;
+                            value = (method == CalculateMethod.zscore) ? 105d : 100d;
                         }
                         else
                         {
-                            value = (method == CalculateMethod.Zscore) ? 130d : 122.5d;
+                            value = (method == CalculateMethod.zscore) ? 130d : 122.5d;
                         }
                     }
                     else
                     {
                         if ((byte)curvePeriod == (byte)CurvePeriodType.f0to6)
                         {
-                            value = (method == CalculateMethod.Zscore) ? 82d : 80d;
+                            value = (method == CalculateMethod.zscore) ? 82d : 80d;
                         }
                         else if (curvePeriod == CurvePeriodType.f0to2 || curvePeriod == CurvePeriodType.f6to2)
                         {
-                            value = (method == CalculateMethod.Zscore) ? 105d : 100d;
+                            value = (method == CalculateMethod.zscore) ? 105d : 100d;
                         }
                         else
                         {
-                            value = (method == CalculateMethod.Zscore) ? 125d : 122.5d;
+                            value = (method == CalculateMethod.zscore) ? 125d : 122.5d;
                         }
                     }
                     break;
                 case CalculateType.WFL:
                     if (sex == (byte)Sex.Male)
                     {
-                        value = (method == CalculateMethod.Zscore) ? 26d : 23.5d;
+                        value = (method == CalculateMethod.zscore) ? 26d : 23.5d;
                     }
                     else
                     {
-                        value = (method == CalculateMethod.Zscore) ? 26.5d : 23.5d;
+                        value = (method == CalculateMethod.zscore) ? 26.5d : 23.5d;
                     }
                     break;
                 case CalculateType.WFH:
                     if (sex == (byte)Sex.Male)
                     {
-                        value = (method == CalculateMethod.Zscore) ? 32d : 28.5d;
+                        value = (method == CalculateMethod.zscore) ? 32d : 28.5d;
                     }
                     else
                     {
-                        value = (method == CalculateMethod.Zscore) ? 33d : 29.5d;
+                        value = (method == CalculateMethod.zscore) ? 33d : 29.5d;
                     }
                     break;
                 case CalculateType.BMI:
@@ -449,31 +449,31 @@ namespace Cyriza.WinApp.GrowthCurve
                 case CalculateType.HCA:
                     if (sex == (byte)Sex.Male)
                     {
-                        value = (method == CalculateMethod.Zscore) ? 56d : 55d;
+                        value = (method == CalculateMethod.zscore) ? 56d : 55d;
                     }
                     else
                     {
-                        value = (method == CalculateMethod.Zscore) ? 55d : 54d;
+                        value = (method == CalculateMethod.zscore) ? 55d : 54d;
                     }
                     break;
                 case CalculateType.ACA:
                     if (sex == (byte)Sex.Male)
                     {
-                        value = (method == CalculateMethod.Zscore) ? 22d : 20d; //cm = M/4 + 2
+                        value = (method == CalculateMethod.zscore) ? 22d : 20d; //cm = M/4 + 2
                     }
                     else
                     {
-                        value = (method == CalculateMethod.Zscore) ? 23d : 20.8d;
+                        value = (method == CalculateMethod.zscore) ? 23d : 20.8d;
                     }
                     break;
                 case CalculateType.TSF:
                     if (sex == (byte)Sex.Male)
                     {
-                        value = (method == CalculateMethod.Zscore) ? 18.6d : 13.6d; //mm
+                        value = (method == CalculateMethod.zscore) ? 18.6d : 13.6d; //mm
                     }
                     else
                     {
-                        value = (method == CalculateMethod.Zscore) ? 21.5d : 15.2d;
+                        value = (method == CalculateMethod.zscore) ? 21.5d : 15.2d;
                     }
                     break;
                 case CalculateType.SSF:
@@ -483,7 +483,7 @@ namespace Cyriza.WinApp.GrowthCurve
                     }
                     else
                     {
-                        value = (method == CalculateMethod.Zscore) ? 19.2d : 11.4d;
+                        value = (method == CalculateMethod.zscore) ? 19.2d : 11.4d;
                     }
                     break;
             }

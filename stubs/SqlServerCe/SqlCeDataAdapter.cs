@@ -1,0 +1,87 @@
+// Stand-in for SQL Server Compact's SqlCeDataAdapter and SqlCeCommandBuilder
+// (System.Data.SqlServerCe). Filling and updating run through ADO.NET's own DbDataAdapter and
+// DbCommandBuilder over the SqlCeCommand stand-in.
+using System.Data.Common;
+
+namespace System.Data.SqlServerCe
+{
+    public sealed class SqlCeDataAdapter : DbDataAdapter
+    {
+        public SqlCeDataAdapter()
+        {
+        }
+
+        public SqlCeDataAdapter(SqlCeCommand selectCommand)
+        {
+            SelectCommand = selectCommand;
+        }
+
+        public new SqlCeCommand SelectCommand
+        {
+            get { return (SqlCeCommand)base.SelectCommand; }
+            set { base.SelectCommand = value; }
+        }
+
+        public new SqlCeCommand DeleteCommand
+        {
+            get { return (SqlCeCommand)base.DeleteCommand; }
+            set { base.DeleteCommand = value; }
+        }
+
+        internal event EventHandler<RowUpdatingEventArgs> RowUpdating;
+
+        protected override void OnRowUpdating(RowUpdatingEventArgs value)
+        {
+            RowUpdating?.Invoke(this, value);
+        }
+    }
+
+    /// <summary>
+    /// Builds the insert, update and delete commands for an adapter's single-table select. Rows
+    /// are found again by their primary key.
+    /// </summary>
+    public sealed class SqlCeCommandBuilder : DbCommandBuilder
+    {
+        public SqlCeCommandBuilder()
+        {
+            ConflictOption = ConflictOption.OverwriteChanges;
+        }
+
+        protected override void ApplyParameterInfo(DbParameter parameter, DataRow row, StatementType statementType, bool whereClause)
+        {
+        }
+
+        protected override string GetParameterName(int parameterOrdinal)
+        {
+            return "@p" + parameterOrdinal;
+        }
+
+        protected override string GetParameterName(string parameterName)
+        {
+            return "@" + parameterName;
+        }
+
+        protected override string GetParameterPlaceholder(int parameterOrdinal)
+        {
+            return "@p" + parameterOrdinal;
+        }
+
+        protected override void SetRowUpdatingHandler(DbDataAdapter adapter)
+        {
+            SqlCeDataAdapter sqlCeAdapter = (SqlCeDataAdapter)adapter;
+            if (adapter == DataAdapter)
+            {
+                sqlCeAdapter.RowUpdating += Handler;
+            }
+            else
+            {
+                sqlCeAdapter.RowUpdating -= Handler;
+            }
+        }
+
+        private void Handler(object sender, RowUpdatingEventArgs e)
+        {
+            RowUpdatingHandler(e);
+        }
+    }
+}
