@@ -11,7 +11,7 @@ namespace Cyriza.WinApp.GrowthCurve
     {
         public static string DecryptDatabasePassword(string encryptedPassword)
         {
-            string key = "REPLACE_WITH_DB_PASSWORD_KEY_BASE64_44_CHARS";
+            string key = "eWVCeZ0WuLGsg9Xo8zA0w8q4GDIEmoJRN1V5anicvAI=";
             // Parts 1+2+3 take characters 0–4, 31–34 and 5–27, which is 32 Base64 characters, or
             // 24 bytes for the key. Parts 4+5 take characters 28–30 and everything from 35 on, for
             // the IV. Changing any offset changes the key, and stored values will no longer
@@ -38,7 +38,7 @@ namespace Cyriza.WinApp.GrowthCurve
 
         public static string DecryptDatabaseUpgradeSql(string encryptedSql)
         {
-            string key = "REPLACE_WITH_UPGRADE_SQL_KEY_BASE64_44_CHARS";
+            string key = "6C/LWzkElaIGw+c6Hsjecq2sMMms04d9WICjjx/hfG0=";
             string keyPart1 = key.Substring(0, 5);
             string keyPart2 = key.Substring(31, 4);
             string keyPart3 = key.Substring(5, 23);
@@ -60,7 +60,7 @@ namespace Cyriza.WinApp.GrowthCurve
 
         public static string EncryptConfigValue(string rawValue)
         {
-            string key = "REPLACE_WITH_CONFIG_KEY_BASE64_44_CHARS_LONG";
+            string key = "qU9XU6DDIbOkfxC2Ne/UVnrhm6+t6v+C1OT39+rZzyU=";
             string keyPart1 = key.Substring(0, 5);
             string keyPart2 = key.Substring(31, 4);
             string keyPart3 = key.Substring(5, 23);
@@ -84,7 +84,7 @@ namespace Cyriza.WinApp.GrowthCurve
         {
             // Must match the key in EncryptConfigValue exactly, or stored config values cannot be
             // read.
-            string key = "REPLACE_WITH_CONFIG_KEY_BASE64_44_CHARS_LONG";
+            string key = "qU9XU6DDIbOkfxC2Ne/UVnrhm6+t6v+C1OT39+rZzyU=";
             string keyPart1 = key.Substring(0, 5);
             string keyPart2 = key.Substring(31, 4);
             string keyPart3 = key.Substring(5, 23);

@@ -17,7 +17,7 @@ namespace Cyriza.WinApp.GrowthCurve
         {
             // The stored password is decrypted when the connection string is built; if decryption
             // throws, ConnectionString is left unset.
-            const string pwd = @"<encrypted-database-password>";
+            const string pwd = @"9hY7NLr6tEAi6kzMBMTY3hUXAlW8d313";
 
             try
             {

@@ -64,6 +64,13 @@ namespace System.Data.SqlServerCe
             try
             {
                 Inner.Open();
+                // SQL CE keeps the foreign keys (and their cascades) that SQLite only keeps when
+                // asked.
+                using (SqliteCommand command = Inner.CreateCommand())
+                {
+                    command.CommandText = "PRAGMA foreign_keys = ON";
+                    command.ExecuteNonQuery();
+                }
             }
             catch (SqliteException ex)
             {

@@ -68,14 +68,16 @@ namespace System.Data.SqlServerCe
 
         protected override void SetRowUpdatingHandler(DbDataAdapter adapter)
         {
+            // Called with the old adapter (to let go of it) before DataAdapter changes, then with
+            // the new one.
             SqlCeDataAdapter sqlCeAdapter = (SqlCeDataAdapter)adapter;
             if (adapter == DataAdapter)
             {
-                sqlCeAdapter.RowUpdating += Handler;
+                sqlCeAdapter.RowUpdating -= Handler;
             }
             else
             {
-                sqlCeAdapter.RowUpdating -= Handler;
+                sqlCeAdapter.RowUpdating += Handler;
             }
         }
 

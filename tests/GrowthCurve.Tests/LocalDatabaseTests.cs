@@ -1,0 +1,102 @@
+using System;
+using System.Data;
+using System.Linq;
+using Cyriza.WinApp.GrowthCurve;
+using Xunit;
+
+namespace GrowthCurve.Tests
+{
+    /// <summary>
+    /// The local data file built beside the tests, reached the way the program reaches it.
+    /// </summary>
+    public class LocalDatabaseTests
+    {
+        private static ConfigModel LocalConfig()
+        {
+            ConfigModel config = new ConfigModel();
+            config.DataSource = "1";
+            return config;
+        }
+
+        [Fact]
+        public void StartupVersionCheckAcceptsTheDataFile()
+        {
+            IUpgradeDAL upgradeDal = DALHelper.GetSqlCeUpgradeDAL();
+            string version;
+
+            Assert.Equal(1, GrowthCurveHelper.CheckDatabaseVersion(upgradeDal, 2, 0, 0, 0, out version));
+            Assert.Equal("2.0.0.0", version);
+            Assert.Equal(2, GrowthCurveHelper.CheckDatabaseVersion(upgradeDal, 2, 1, 0, 0, out version));
+            Assert.Equal(3, GrowthCurveHelper.CheckDatabaseVersion(upgradeDal, 1, 9, 0, 0, out version));
+        }
+
+        [Fact]
+        public void ChildIsAddedFoundChangedAndDeleted()
+        {
+            ChildrenModel children = new ChildrenModel(DALHelper.GetChildrenDAL(LocalConfig()));
+            ChildModel child = new ChildModel();
+            child.Number = "T-0917";
+            child.LastName = "王";
+            child.FirstName = "小明";
+            child.NickName = "Mingming";
+            child.BirthDate = new DateTime(2010, 3, 5);
+            child.Sex = (byte)Sex.Male;
+            int before = children.GetChildrenCount();
+
+            Assert.Equal(1, children.AddChild(child));
+            try
+            {
+                Assert.NotEqual(Guid.Empty, child.ID);
+                Assert.Equal(before + 1, children.GetChildrenCount());
+
+                Assert.Equal(child.ID, FindOne(children, "NickName", "mingming", "1"));
+                Assert.Equal(child.ID, FindOne(children, "NickName", "ingm", "2"));
+                Assert.Equal(child.ID, FindOne(children, "Name", "王小明", "1"));
+                Assert.Equal(child.ID, FindOne(children, "Number", "0917", "2"));
+                Assert.Equal(child.ID, FindOne(children, "BirthDate", "2010/3/5", "1"));
+
+                child.NickName = "Xiaoming";
+                child.BirthDate = new DateTime(2010, 3, 6);
+                Assert.Equal(1, children.UpdateChild(child));
+                Assert.Equal(child.ID, FindOne(children, "BirthDate", "2010-03-06", "1"));
+                ChildModel loaded = children.Single();
+                Assert.Equal("Xiaoming", loaded.NickName);
+                Assert.Equal("王小明", loaded.FullName);
+                Assert.Equal((byte)Sex.Male, loaded.Sex);
+            }
+            finally
+            {
+                Assert.Equal(1, children.DeleteChild(child));
+            }
+            Assert.Equal(before, children.GetChildrenCount());
+        }
+
+        private static Guid FindOne(ChildrenModel children, string searchKey, string value, string preciseSearch)
+        {
+            children.LoadChildren(searchKey, value, preciseSearch);
+            Pump.UntilLoaded(() => children.State);
+            Assert.Equal(ModelState.Valid, children.State);
+            return children.Single().ID;
+        }
+
+        [Fact]
+        public void WhoDataGivesThePublishedLmsForBoyAndGirl()
+        {
+            DataSet boy = new WHODataDAL().GetWHOData(365, (byte)Sex.Male, 75.0);
+            DataSet girl = new WHODataDAL().GetWHOData(365, (byte)Sex.Female, 75.0);
+
+            AssertLms(boy.Tables["WHO_LMS_0_5_Weight"], 0.0645, 9.646, 0.10925);
+            AssertLms(girl.Tables["WHO_LMS_0_5_Weight"], -0.2022, 8.9462, 0.12267);
+            AssertLms(boy.Tables["WHO_LMS_0_5_Wfl"], -0.3521, 9.5032, 0.08295);
+            Assert.Equal(8, boy.Tables.Count);
+        }
+
+        private static void AssertLms(DataTable table, double l, double m, double s)
+        {
+            DataRow row = table.Rows.Cast<DataRow>().Single();
+            Assert.Equal(l, (double)row["L"]);
+            Assert.Equal(m, (double)row["M"]);
+            Assert.Equal(s, (double)row["S"]);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Windows.Threading;
+using Cyriza.WinApp.GrowthCurve;
+
+namespace GrowthCurve.Tests
+{
+    /// <summary>
+    /// The models post their results to the dispatcher of the thread that made them; this runs
+    /// that dispatcher until the model has left Fetching.
+    /// </summary>
+    internal static class Pump
+    {
+        public static void Until(Func<bool> done)
+        {
+            DateTime limit = DateTime.Now.AddSeconds(20);
+            while (!done() && DateTime.Now < limit)
+            {
+                DispatcherFrame frame = new DispatcherFrame();
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.SystemIdle,
+                    new DispatcherOperationCallback(f => { ((DispatcherFrame)f).Continue = false; return null; }), frame);
+                Dispatcher.PushFrame(frame);
+            }
+        }
+
+        public static void UntilLoaded(Func<ModelState> state)
+        {
+            Until(() => state() != ModelState.Fetching);
+        }
+    }
+}
