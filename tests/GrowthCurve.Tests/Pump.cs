@@ -6,7 +6,9 @@ namespace GrowthCurve.Tests
 {
     /// <summary>
     /// The models post their results to the dispatcher of the thread that made them; this runs
-    /// that dispatcher until the model has left Fetching.
+    /// that dispatcher until the model has left Fetching. Mono's dispatcher can lose the mark of
+    /// a queue that another thread posts to while it empties a queue of another priority, so each
+    /// round posts to the priorities the models use, which marks their queues again.
     /// </summary>
     internal static class Pump
     {
@@ -16,6 +18,8 @@ namespace GrowthCurve.Tests
             while (!done() && DateTime.Now < limit)
             {
                 DispatcherFrame frame = new DispatcherFrame();
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => { }));
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(() => { }));
                 Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.SystemIdle,
                     new DispatcherOperationCallback(f => { ((DispatcherFrame)f).Continue = false; return null; }), frame);
                 Dispatcher.PushFrame(frame);
