@@ -81,11 +81,12 @@ CREATE TABLE PlannedImmunity (
     PI_iDefault tinyint NOT NULL
 );
 
+-- Its columns may be NULL: UpdateImmunityRelation adds a new row before filling them in.
 CREATE TABLE Relation_PI_CHI (
     RPC_uId uniqueidentifier NOT NULL PRIMARY KEY,
-    PI_uId uniqueidentifier NOT NULL REFERENCES PlannedImmunity (PI_uId) ON DELETE CASCADE,
-    chi_uId uniqueidentifier NOT NULL REFERENCES Children (chi_uId) ON DELETE CASCADE,
-    RPC_iDone tinyint NOT NULL,
+    PI_uId uniqueidentifier REFERENCES PlannedImmunity (PI_uId) ON DELETE CASCADE,
+    chi_uId uniqueidentifier REFERENCES Children (chi_uId) ON DELETE CASCADE,
+    RPC_iDone tinyint,
     RPC_dDoneDate datetime,
     RPC_sRemark nvarchar(255)
 );

@@ -28,6 +28,30 @@ namespace System.Data.SqlServerCe
             set { base.DeleteCommand = value; }
         }
 
+        /// <summary>
+        /// SQLite describes the columns of a joined table as that table declares them (not null,
+        /// unique key), although an outer join leaves them empty where no row matches. A joined
+        /// select is therefore filled without key information, as a result that is only read.
+        /// </summary>
+        protected override int Fill(DataSet dataSet, int startRecord, int maxRecords, string srcTable, IDbCommand command, CommandBehavior behavior)
+        {
+            MissingSchemaAction schemaAction = MissingSchemaAction;
+            if (schemaAction == MissingSchemaAction.AddWithKey
+                && command.CommandText.IndexOf(" Join ", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                MissingSchemaAction = MissingSchemaAction.Add;
+                behavior &= ~CommandBehavior.KeyInfo;
+            }
+            try
+            {
+                return base.Fill(dataSet, startRecord, maxRecords, srcTable, command, behavior);
+            }
+            finally
+            {
+                MissingSchemaAction = schemaAction;
+            }
+        }
+
         internal event EventHandler<RowUpdatingEventArgs> RowUpdating;
 
         protected override void OnRowUpdating(RowUpdatingEventArgs value)
