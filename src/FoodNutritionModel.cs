@@ -298,13 +298,13 @@ namespace Cyriza.WinApp.GrowthCurve
                 proteinESP = nutrient.Protein.Value*4/energy;
                 // This rounds to three decimals by scaling up by 1000, rounding and scaling back.
                 // Example: 0.15237 becomes 152.37, then 152, then 0.152.
-                proteinESP = GrowthCurveHelper.GetRoundValue(proteinESP*1000)/1000;
+                proteinESP = GrowthCurveHelper.GetRoundValue(proteinESP*1000)/1000.0;
             }
             if (nutrient.Fat != null && energy != 0)
             {
                 // Fat gives 9 kcal per gram. Example: 25 g out of 800 kcal gives 225/800 ≈ 0.281.
                 fatESP = nutrient.Fat.Value*9/energy;
-                fatESP = GrowthCurveHelper.GetRoundValue(fatESP*1000)/1000;
+                fatESP = GrowthCurveHelper.GetRoundValue(fatESP*1000)/1000.0;
             }
             if (nutrient.Carbohydra != null && energy != 0)
             {
