@@ -11,13 +11,6 @@ namespace GrowthCurve.Tests
     /// </summary>
     public class LocalDatabaseTests
     {
-        private static ConfigModel LocalConfig()
-        {
-            ConfigModel config = new ConfigModel();
-            config.DataSource = "1";
-            return config;
-        }
-
         [Fact]
         public void StartupVersionCheckAcceptsTheDataFile()
         {
@@ -33,7 +26,7 @@ namespace GrowthCurve.Tests
         [Fact]
         public void ChildIsAddedFoundChangedAndDeleted()
         {
-            ChildrenModel children = new ChildrenModel(DALHelper.GetChildrenDAL(LocalConfig()));
+            ChildrenModel children = new ChildrenModel(DALHelper.GetChildrenDAL(Fixtures.LocalConfig()));
             ChildModel child = new ChildModel();
             child.Number = "T-0917";
             child.LastName = "王";
