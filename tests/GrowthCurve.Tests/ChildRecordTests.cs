@@ -130,6 +130,83 @@ namespace GrowthCurve.Tests
             }
         }
 
+        [Fact]
+        public void ExportedChildIsImportedBackWithAllItsRecords()
+        {
+            ChildrenModel children = new ChildrenModel(DALHelper.GetChildrenDAL(_config));
+            ChildModel child = Fixtures.SavedChild(children);
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                IVisitCardsDAL cardsDal = DALHelper.GetVisitCardsDAL(_config);
+                IMilestonesDAL milestonesDal = DALHelper.GetMilestonesDAL(_config);
+                IImmunityDAL immunityDal = DALHelper.GetImmunityDAL(_config);
+                Guid cardId, relationId;
+                cardsDal.AddVisitCard(child.ID, DateTime.Today, 12.2, 86.5, null, null, null, null, 1, 2, "体检", out cardId);
+                milestonesDal.UpdateMilestones(1, 1, DateTime.Today.AddYears(-1), 2, 2, null, 2, 2, null, 2, 2, null, 2, 2, null, 2, 2, null, child.ID);
+                Guid vaccine = (Guid)immunityDal.GetPlannedImmunityByChildID(child.ID, 1).Tables["Immunity"].Rows[0]["PI_uId"];
+                immunityDal.UpdateImmunityRelation(vaccine, child.ID, 1, DateTime.Today, null, out relationId);
+
+                ExportChildModel export = new ExportChildModel(DALHelper.GetChildrenDAL(_config), cardsDal, milestonesDal, immunityDal);
+                export.LoadInitData(child.ID);
+                export.DestinationFilePath = file;
+                export.StartExport();
+                Pump.UntilLoaded(() => export.State);
+                Assert.Equal((int)EnumExportStatus.ExportSuccessed, export.ExportStatus);
+
+                children.DeleteChild(child);
+                Assert.Empty(cardsDal.GetVisitCardsByChildId(child.ID).Tables["Visitcard"].Rows);
+
+                ImportChildModel import = new ImportChildModel(DALHelper.GetChildrenDAL(_config), cardsDal, milestonesDal, immunityDal);
+                import.SourceFilePath = file;
+                import.StartImport();
+                Pump.UntilLoaded(() => import.State);
+                Assert.Equal((int)ModelImportStatus.Finished, import.ImportStatus);
+
+                Assert.True(import.ChildExists(child.ID));
+                System.Data.DataRow card = cardsDal.GetVisitCardsByChildId(child.ID).Tables["Visitcard"].Rows.Cast<System.Data.DataRow>().Single();
+                Assert.Equal(12.2, (double)card["vc_nWeight"]);
+                Assert.Equal("体检", card["vc_sRemark"]);
+                System.Data.DataRow milestones = milestonesDal.GetMilestonesByChildId(child.ID).Tables["GrossMotorMilestones"].Rows[0];
+                Assert.Equal(DateTime.Today.AddYears(-1), (DateTime)milestones["mm_dSitwsObserved"]);
+                System.Data.DataTable schedule = immunityDal.GetPlannedImmunityByChildID(child.ID, 1).Tables["Immunity"];
+                Assert.Equal(21, schedule.Rows.Count);
+                Assert.Equal((byte)1, schedule.Rows.Cast<System.Data.DataRow>().Single(row => (Guid)row["PI_uId"] == vaccine)["RPC_iDone"]);
+            }
+            finally
+            {
+                children.DeleteChild(child);
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void GrowthChartHasTheWhoBandsAndTheVisit()
+        {
+            ChildModel child = new ChildModel();
+            child.BirthDate = new DateTime(2010, 1, 1);
+            child.Sex = (byte)Sex.Male;
+            VisitCardModel card = new VisitCardModel();
+            card.Child = child;
+            card.MeasureDate = child.BirthDate.AddDays(365);
+            card.Weight = 11.0;
+            card.IsOedema = 2;
+            GrowthCurveModel chart = new GrowthCurveModel();
+            chart.Child = child;
+            chart.VisitCard = card;
+            chart.CurveType = CalculateType.WFA;
+
+            chart.LoadDataSingleThread();
+
+            // The 0 SD band runs through the WHO medians of the sample days: 9.646 kg at day 365.
+            System.Windows.Point median = chart.Median.Single().Points.Single(point => point.X == 365);
+            Assert.Equal(9.646, median.Y, 3);
+            Assert.Equal(28, chart.Median.Single().Points.Count);
+            GrowthCurveSegmentPoint visit = chart.GrowthData.Single().Points.Single();
+            Assert.Equal(365, visit.X);
+            Assert.Equal(11.0, visit.Y);
+        }
+
         private static FoodListItemModel Item(IFoodDAL dal, string foodName, double grams)
         {
             System.Data.DataRow food = dal.GetFoodsByFoodName(foodName).Tables["FoodNutrition"].Rows.Cast<System.Data.DataRow>()
