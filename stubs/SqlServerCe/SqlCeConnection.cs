@@ -149,7 +149,7 @@ namespace System.Data.SqlServerCe
         internal static SqlCeException From(SqliteException ex)
         {
             string message = ex.Message ?? "";
-            int hresult = -2147467259;                          // E_FAIL
+            int hresult = -2147217900;                          // errors in the command
             if (message.IndexOf("already exists", StringComparison.OrdinalIgnoreCase) >= 0)
             {
                 hresult = message.IndexOf("index", StringComparison.OrdinalIgnoreCase) >= 0
