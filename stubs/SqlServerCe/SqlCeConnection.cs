@@ -15,11 +15,6 @@ namespace System.Data.SqlServerCe
         {
         }
 
-        public SqlCeConnection(string connectionString)
-        {
-            ConnectionString = connectionString;
-        }
-
         /// <summary>
         /// Takes the SQL CE connection string; its Data Source (with |DataDirectory|) becomes the
         /// SQLite file. Password, Persist Security Info and Max Database Size have no SQLite

@@ -13,13 +13,7 @@ namespace System.Data.SqlServerCe
 
         public SqlCeDataAdapter(SqlCeCommand selectCommand)
         {
-            SelectCommand = selectCommand;
-        }
-
-        public new SqlCeCommand SelectCommand
-        {
-            get { return (SqlCeCommand)base.SelectCommand; }
-            set { base.SelectCommand = value; }
+            base.SelectCommand = selectCommand;
         }
 
         public new SqlCeCommand DeleteCommand
