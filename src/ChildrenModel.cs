@@ -33,8 +33,8 @@ namespace Cyriza.WinApp.GrowthCurve
         /// <returns>number of affected records in database</returns>
         public int AddChild(ChildModel chi)
         {
-            // AddChild passes no image name. The generated id is assigned only when the insert
-            // succeeds.
+            // The DAL's AddChild takes no image name, so a chosen photo is stored by an update once
+            // the insert has succeeded. The generated id is assigned only when the insert succeeds.
             Guid uId = Guid.Empty;
             int isExcuted = _childrenDAL.AddChild(
                 chi.Number,
@@ -54,6 +54,7 @@ namespace Cyriza.WinApp.GrowthCurve
             if (isExcuted > 0)
             {
                 chi.ID = uId;
+                if (!string.IsNullOrEmpty(chi.ImageName)) UpdateChild(chi);
                 chi.State = ModelState.Valid;
                 this.Add(chi);
             }

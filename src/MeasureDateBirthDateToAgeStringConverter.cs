@@ -30,7 +30,7 @@ namespace Cyriza.WinApp.GrowthCurve
                     // "date ()".
                     if (DateTime.TryParse(values[1].ToString(), out BirthDate))
                     {
-                        Age = WhoHelper.CalculateAge(BirthDate, MeasureDate);
+                        Age = WhoHelper.CalculateAge(MeasureDate, BirthDate);
                     }
 
                     if (labelOnly == null)

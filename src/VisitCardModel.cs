@@ -34,7 +34,7 @@ namespace Cyriza.WinApp.GrowthCurve
         /// <param name="childId">孩子ID</param>
         /// <param name="measureDate">测量日期</param>
         /// <param name="isStanding">站立： 1 或卧位：2</param>
-        /// <param name="isOcedema">非浮肿：1 或 浮肿：2</param>
+        /// <param name="isOcedema">浮肿：1 或 非浮肿：2</param>
         internal VisitCardModel(Guid id, Guid childId, DateTime measureDate, byte isStanding, byte isOcedema)
             : this()
         {

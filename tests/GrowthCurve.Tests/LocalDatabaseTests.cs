@@ -73,6 +73,29 @@ namespace GrowthCurve.Tests
         }
 
         [Fact]
+        public void ChildAddedWithAPhotoKeepsItWhenLoadedBack()
+        {
+            ChildrenModel children = new ChildrenModel(DALHelper.GetChildrenDAL(Fixtures.LocalConfig()));
+            ChildModel child = new ChildModel();
+            child.LastName = "赵";
+            child.NickName = "Photo";
+            child.BirthDate = new DateTime(2011, 6, 1);
+            child.Sex = (byte)Sex.Female;
+            child.ImageName = Guid.NewGuid() + ".png";
+
+            Assert.Equal(1, children.AddChild(child));
+            try
+            {
+                Assert.Equal(child.ID, FindOne(children, "NickName", "Photo", "1"));
+                Assert.Equal(child.ImageName, children.Single().ImageName);
+            }
+            finally
+            {
+                children.DeleteChild(child);
+            }
+        }
+
+        [Fact]
         public void WhoDataGivesThePublishedLmsForBoyAndGirl()
         {
             DataSet boy = new WHODataDAL().GetWHOData(365, (byte)Sex.Male, 75.0);
