@@ -104,6 +104,7 @@ namespace Cyriza.WinApp.GrowthCurve
             plotter.Width = viewWidth;
             plotter.Height = viewHeight;
             plotter.DataContext = model;
+            plotter.Config = _config;
 
             // The offsets centre the chart on the page: with width 800 and a view width of 760,
             // the left offset is 20.

@@ -80,8 +80,8 @@ namespace Cyriza.WinApp.GrowthCurve
                 return;
             }
 
-            // Config is read from the hosting window. It is null when the control is not inside a
-            // MilestonesWindowForm, and then observed dates are not drawn.
+            // Config is read from the hosting window, or handed in for the printed chart. Without
+            // one, observed dates are not drawn.
             ConfigModel config = GetConfig();
 
             double canvasHeight = MilestonesWindowCanvas.ActualHeight;
@@ -630,9 +630,11 @@ namespace Cyriza.WinApp.GrowthCurve
         }
 
         /// <summary>
-        /// Only a MilestonesWindowForm host supplies a config. Any other host, or no window at all,
-        /// yields null.
+        /// A MilestonesWindowForm host supplies a config. Any other host, or no window at all,
+        /// yields the config handed in through Config (the printed chart), else null.
         /// </summary>
+        internal ConfigModel Config { get; set; }
+
         private ConfigModel GetConfig()
         {
             Window window = Window.GetWindow(this);
@@ -640,7 +642,7 @@ namespace Cyriza.WinApp.GrowthCurve
             {
                 return ((MilestonesWindowForm)window).GetConfig();
             }
-            return null;
+            return Config;
         }
     }
 }

@@ -48,10 +48,62 @@ namespace GrowthCurve.Tests
         }
 
         [Fact]
+        public void VisitsAreLoadedForTheirChildOnlyAndAMeasurementOutOfRangeFails()
+        {
+            ChildrenModel children = new ChildrenModel(DALHelper.GetChildrenDAL(_config));
+            ChildModel child = Fixtures.SavedChild(children);
+            ChildModel other = Fixtures.SavedChild(children);
+            try
+            {
+                VisitCardCollectionModel cards = new VisitCardCollectionModel(DALHelper.GetVisitCardsDAL(_config));
+                foreach (int daysAgo in new[] { 10, 300, 100 })
+                {
+                    Assert.Equal(1, cards.AddVisitCard(Card(child, DateTime.Today.AddDays(-daysAgo))));
+                }
+                Assert.Equal(1, cards.AddVisitCard(Card(other, DateTime.Today)));
+
+                cards.LoadVisitCards(child.ID, child);
+                Pump.UntilLoaded(() => cards.State);
+                Assert.Equal(new[] { 300, 100, 10 }.Select(d => DateTime.Today.AddDays(-d)),
+                    cards.Select(c => c.MeasureDate).OrderBy(d => d));
+                Assert.All(cards, c => Assert.Same(child, c.Child));
+
+                VisitCardModel card = cards.First();
+                card.BeginEdit();
+                card.Weight = 41;
+                Assert.False(card.IsValid());
+                Assert.NotEmpty(card["Weight"]);
+                card.Weight = 40;
+                card.HC = 61;
+                Assert.False(card.IsValid());
+                card.HC = 45;
+                Assert.True(card.IsValid());
+                card.CancelEdit();
+            }
+            finally
+            {
+                children.DeleteChild(child);
+                children.DeleteChild(other);
+            }
+        }
+
+        private static VisitCardModel Card(ChildModel child, DateTime date)
+        {
+            VisitCardModel card = new VisitCardModel();
+            card.ChildID = child.ID;
+            card.MeasureDate = date;
+            card.Weight = 11.5;
+            card.IsStanding = 1;
+            card.IsOedema = 2;
+            return card;
+        }
+
+        [Fact]
         public void ScheduleListsShowWhatWasDoneForTheChild()
         {
             ChildrenModel children = new ChildrenModel(DALHelper.GetChildrenDAL(_config));
             ChildModel child = Fixtures.SavedChild(children);
+            ChildModel other = Fixtures.SavedChild(children);
             try
             {
                 IImmunityDAL dal = DALHelper.GetImmunityDAL(_config);
@@ -68,6 +120,7 @@ namespace GrowthCurve.Tests
                 first.ChildID = child.ID;
                 first.Done = 1;
                 first.DoneDate = DateTime.Today;
+                first.Remark = "左上臂";
                 Assert.Equal(1, inPlan.UpdateImmunityRelation(first));
 
                 inPlan.LoadImmunity(child.ID, 1);
@@ -75,11 +128,17 @@ namespace GrowthCurve.Tests
                 ImmunityModel reloaded = inPlan.Single(immunity => immunity.ID == first.ID);
                 Assert.Equal(1, reloaded.Done);
                 Assert.Equal(DateTime.Today, reloaded.DoneDate);
+                Assert.Equal("左上臂", reloaded.Remark);
                 Assert.Equal(1, inPlan.Count(immunity => immunity.Done == 1));
+
+                inPlan.LoadImmunity(other.ID, 1);
+                Pump.UntilLoaded(() => inPlan.State);
+                Assert.All(inPlan, immunity => Assert.Equal(2, immunity.Done));
             }
             finally
             {
                 children.DeleteChild(child);
+                children.DeleteChild(other);
             }
         }
 
