@@ -304,6 +304,7 @@ namespace Cyriza.WinApp.GrowthCurve
         /// <summary>
         /// 能量(kcal)
         /// </summary>
+        [LocalizableDescription("能量(kcal)", typeof(string))]
         Energy
     }
 
@@ -312,7 +313,9 @@ namespace Cyriza.WinApp.GrowthCurve
     /// </summary>
     public enum NutrientsSortDirection
     {
+        [LocalizableDescription("升序", typeof(string))]
         Ascending,
+        [LocalizableDescription("降序", typeof(string))]
         Descending
     }
 

@@ -160,7 +160,7 @@ CREATE TABLE FoodArrangement (
 CREATE TABLE FoodList (
     foodlst_uId uniqueidentifier NOT NULL PRIMARY KEY,
     foodagt_uId uniqueidentifier NOT NULL REFERENCES FoodArrangement (foodagt_uId) ON DELETE CASCADE,
-    food_uId uniqueidentifier NOT NULL,
+    food_uId uniqueidentifier NOT NULL REFERENCES FoodNutrition (food_uId) ON DELETE CASCADE,
     chi_uId uniqueidentifier NOT NULL,
     foodlst_nPart float,
     foodlst_nGram float
