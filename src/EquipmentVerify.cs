@@ -141,8 +141,9 @@ namespace Cyriza.WinApp.GrowthCurve
             System.Collections.Generic.List<HardDiskInfo> hddList = HardwareInfoHelper.GetHardDiskInfo();
             foreach (HardDiskInfo hdi in hddList)
             {
-                // The comparison is case-sensitive and exact, with no trimming of padding spaces.
-                if (string.Compare(hdi.SerialNumber, serialNumber, false) == 0)
+                // The machine code holds the serial with its whitespace stripped, so the disk's
+                // serial is stripped the same way before the case-sensitive comparison.
+                if (string.Compare(System.Text.RegularExpressions.Regex.Replace(hdi.SerialNumber, @"[\s]", ""), serialNumber, false) == 0)
                 {
                     return serialNumber;
                 }

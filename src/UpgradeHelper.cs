@@ -13,6 +13,7 @@ namespace Cyriza.WinApp.GrowthCurve
         /// Reads every dataupgrade element in the config file and imports each enabled file.
         /// Relative file paths are resolved against the config file's folder. Any error, including
         /// a missing or non-boolean flag attribute, stops the whole loop and shows one message box.
+        /// The outcome is recorded for the installer.
         /// </summary>
         public static void InstallImportData(IUpgradeDAL upgradeDAL, string configFileName)
         {
@@ -47,11 +48,13 @@ namespace Cyriza.WinApp.GrowthCurve
                         InstallImportDataExecute(upgradeDAL, version, filename, requireversion, equalcanexecute);
                     }
                 }
+                SetInstallUpgradeResultRegistryValue(true);
             }
             catch (Exception ex)
             {
                 MessageBox.Show(string.Format("数据文件更新失败！\r\n\r\n错误源：{0}\r\n错误信息：{1}", ex.Source, ex.Message),
                     "儿童成长曲线", MessageBoxButton.OK, MessageBoxImage.Error);
+                SetInstallUpgradeResultRegistryValue(false);
             }
         }
 
