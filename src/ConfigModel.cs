@@ -231,7 +231,7 @@ namespace Cyriza.WinApp.GrowthCurve
                 }
                 if (reportTemplate.Length == 0)
                 {
-                    reportTemplate = "GrowthCurveReportTemplate.dot";
+                    reportTemplate = "GrowthCurveReportTemplate.dotx";
                 }
                 if (sortKey.Length == 0)
                 {

@@ -743,11 +743,11 @@ namespace Cyriza.WinApp.GrowthCurve
                     break;
                 case CalculateType.TSF:
                     xAxisTitle = "年龄(WHO标准月)";
-                    yAxisTitle = "三头肌皮褶厚度(cm)";
+                    yAxisTitle = "三头肌皮褶厚度(mm)";
                     break;
                 case CalculateType.SSF:
                     xAxisTitle = "年龄(WHO标准月)";
-                    yAxisTitle = "肩胛下皮褶厚度(cm)";
+                    yAxisTitle = "肩胛下皮褶厚度(mm)";
                     break;
             }
         }

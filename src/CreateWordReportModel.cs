@@ -74,8 +74,94 @@ namespace Cyriza.WinApp.GrowthCurve
             }
         }
 
+        /// <summary>
+        /// Fills a new document from the report template at its bookmarks, shows it and releases
+        /// it; CreateStatus goes 1 (running), then 2 (done) or 3 (failed, with the error).
+        /// </summary>
         private void CreateWordReportCallback(object state)
         {
+            StateObject obj = (StateObject)state;
+            int status = 2;
+            string errorCode = "";
+            string errorDescription = "";
+            Dispatcher.BeginInvoke(DispatcherPriority.Send, new ThreadStart(delegate() { CreateStatus = 1; }));
+
+            CreateWordDoc doc = null;
+            try
+            {
+                ChildModel child = obj.child;
+                VisitCardModel visit = obj.visitCard;
+                GrowthCompareModel compare = obj.compareResult;
+                GrowthAssessmentModel assessment = obj.growthAssessment;
+
+                doc = new CreateWordDoc(System.IO.Path.Combine(GrowthCurveHelper.GetApplicationPath(), TEMPLATEDIR, obj.config.ReportTemplate), false);
+                doc.ReplaceBookmarkText("ChildName", child.FullName);
+                doc.ReplaceBookmarkText("NickName", child.NickName);
+                doc.ReplaceBookmarkText("Sex", child.Sex == 2 ? "女" : "男");
+                doc.ReplaceBookmarkText("Number", child.Number);
+                doc.ReplaceBookmarkText("BirthDate", child.BirthDate.ToShortDateString());
+                doc.ReplaceBookmarkText("MeasureDate", visit.MeasureDate.ToShortDateString());
+                doc.ReplaceBookmarkText("Age", WhoHelper.CalculateAge(visit.MeasureDate, child.BirthDate));
+                doc.ReplaceBookmarkText("ReportDate", DateTime.Now.ToShortDateString());
+                doc.ReplaceBookmarkText("Weight", visit.Weight);
+                doc.ReplaceBookmarkText("Height", visit.Height);
+                doc.ReplaceBookmarkText("HC", visit.HC);
+                doc.ReplaceBookmarkText("AC", visit.AC);
+                doc.ReplaceBookmarkText("TSF", visit.TSF);
+                doc.ReplaceBookmarkText("SSF", visit.SSF);
+                SetScore(doc, "WFA", compare.wfa_z, compare.wfa_p);
+                SetScore(doc, "LHFA", compare.lfa_z, compare.lfa_p);
+                SetScore(doc, "WFLH", compare.wfl_z, compare.wfl_p);
+                SetScore(doc, "BMI", compare.bmi_z, compare.bmi_p);
+                SetScore(doc, "HC", compare.hc_z, compare.hc_p);
+                SetScore(doc, "AC", compare.ac_z, compare.ac_p);
+                SetScore(doc, "TSF", compare.tsf_z, compare.tsf_p);
+                SetScore(doc, "SSF", compare.ssf_z, compare.ssf_p);
+                doc.ReplaceBookmarkText("WFAAssessment", assessment.WFAAssessment);
+                doc.ReplaceBookmarkText("LHFAAssessment", assessment.LHFAAssessment);
+                doc.ReplaceBookmarkText("WFLHAssessment", assessment.WFLHAssessment);
+                doc.ReplaceBookmarkText("BMIAssessment", assessment.BMIAssessment);
+                doc.ReplaceBookmarkText("SummaryAssessment", assessment.SummaryAssessment);
+
+                CreateChildImage(120, 160, obj, doc, "ChildImage");
+                CreateReportGrowthCurve(560, 420, obj, doc, "WFACurve", CalculateType.WFA);
+                CreateReportGrowthCurve(560, 420, obj, doc, "LHFACurve", CalculateType.HFA);
+                CreateReportGrowthCurve(560, 420, obj, doc, "WFLHCurve",
+                    (visit.MeasureDate - child.BirthDate).Days > 730 ? CalculateType.WFH : CalculateType.WFL);
+                CreateReportGrowthCurve(560, 420, obj, doc, "BMICurve", CalculateType.BMI);
+                CreateReportGrowthCurve(560, 420, obj, doc, "HCACurve", CalculateType.HCA);
+                doc.SetDocVisible(true);
+            }
+            catch (Exception ex)
+            {
+                status = 3;
+                errorCode = "-121";
+                errorDescription = ex.Message;
+            }
+            finally
+            {
+                if (doc != null)
+                {
+                    doc.Dispose();
+                }
+            }
+
+            Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new ThreadStart(delegate()
+            {
+                ErrorCode = errorCode;
+                ErrorDescription = errorDescription;
+                CreateStatus = status;
+                State = ModelState.Valid;
+            }));
+        }
+
+        /// <summary>
+        /// Puts an indicator's z-score and percentile at its two bookmarks; a missing score shows NA.
+        /// </summary>
+        private static void SetScore(CreateWordDoc doc, string indicator, double? zscore, double? percentile)
+        {
+            doc.ReplaceBookmarkText(indicator + "Zscore", zscore.HasValue ? zscore.Value.ToString("0.00") : "NA");
+            doc.ReplaceBookmarkText(indicator + "Percentile", percentile.HasValue ? percentile.Value.ToString("0.0") : "NA");
         }
 
         /// <summary>
@@ -134,6 +220,7 @@ namespace Cyriza.WinApp.GrowthCurve
                     r.Height = height;
                     r.Fill = System.Windows.Media.Brushes.White;
                     c.Children.Add(r);
+                    c.Children.Add(helper.CreateGrowthCurves(width, height, curve, obj.config, true));
 
                     var s = new System.Windows.Size(width, height);
                     // A canvas that is never shown must be measured and arranged, or it renders as
