@@ -70,9 +70,8 @@ namespace Cyriza.WinApp.GrowthCurve
                 SqlCommandBuilder cb = new SqlCommandBuilder();
                 cb.DataAdapter = sqlAdapter;
 
-                // The row id is written as Guid.Empty. Any other value must come from the database
-                // side.
-                Guid uId = Guid.Empty;
+                // Each new row gets its own id, as the local DAL gives it.
+                Guid uId = Guid.NewGuid();
                 DataRow dr = dt.NewRow();
                 dr["mm_uId"] = uId;
                 dr["chi_uId"] = childId;
