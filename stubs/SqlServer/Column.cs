@@ -12,7 +12,7 @@ namespace SqlServerStandIn
 {
     internal sealed class Column
     {
-        private const byte Guid = 0x24, Int = 0x26, Bit = 0x68, Float = 0x6D, DateTime = 0x6F, NVarChar = 0xE7;
+        private const byte Guid = 0x24, Int = 0x26, Float = 0x6D, DateTime = 0x6F, NVarChar = 0xE7;
 
         public string Name;
         public string BaseTable;
@@ -58,10 +58,8 @@ namespace SqlServerStandIn
             else if (declared == "tinyint") { Type = Int; Size = 1; }
             else if (declared == "smallint") { Type = Int; Size = 2; }
             else if (declared == "int" || declared == "integer") { Type = Int; Size = 4; }
-            else if (declared == "bigint") { Type = Int; Size = 8; }
             else if (declared == "float" || declared == "real" || declared == "double") { Type = Float; Size = 8; }
             else if (declared == "datetime") { Type = DateTime; Size = 8; }
-            else if (declared == "bit") { Type = Bit; Size = 1; }
             else if (text.Success) { Type = NVarChar; Size = Math.Min(8000, int.Parse(text.Groups[2].Value) * 2); }
             else if (declared.Contains("char") || declared.Contains("text")) { Type = NVarChar; Size = 8000; }
         }
@@ -80,7 +78,7 @@ namespace SqlServerStandIn
                 }
                 object value = rows.Select(row => row[i]).FirstOrDefault(v => v != null && !(v is DBNull));
                 if (value is long || value is int || value is short || value is byte) { columns[i].Type = Int; columns[i].Size = 4; }
-                else if (value is double || value is float || value is decimal) { columns[i].Type = Float; columns[i].Size = 8; }
+                else if (value is double) { columns[i].Type = Float; columns[i].Size = 8; }
                 else if (value is System.DateTime) { columns[i].Type = DateTime; columns[i].Size = 8; }
                 else if (value is System.Guid) { columns[i].Type = Guid; columns[i].Size = 16; }
                 else { columns[i].Type = NVarChar; columns[i].Size = 8000; }
@@ -155,12 +153,12 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// A NOT NULL number, date or bit has SQL Server's fixed-length type, whose values carry
-        /// no length.
+        /// A NOT NULL number or date has SQL Server's fixed-length type, whose values carry no
+        /// length.
         /// </summary>
         private bool Fixed
         {
-            get { return !Nullable && (Type == Int || Type == Float || Type == DateTime || Type == Bit); }
+            get { return !Nullable && (Type == Int || Type == Float || Type == DateTime); }
         }
 
         private byte FixedType
@@ -171,8 +169,7 @@ namespace SqlServerStandIn
                 {
                     case Float: return 0x3E;
                     case DateTime: return 0x3D;
-                    case Bit: return 0x32;
-                    default: return Size == 1 ? (byte)0x30 : Size == 2 ? (byte)0x34 : Size == 4 ? (byte)0x38 : (byte)0x7F;
+                    default: return Size == 1 ? (byte)0x30 : Size == 2 ? (byte)0x34 : (byte)0x38;
                 }
             }
         }
@@ -221,11 +218,6 @@ namespace SqlServerStandIn
                     if (isNull) { writer.Byte(0); break; }
                     writer.Byte(8);
                     writer.Bytes(BitConverter.GetBytes(Convert.ToDouble(value)));
-                    break;
-                case Bit:
-                    if (isNull) { writer.Byte(0); break; }
-                    writer.Byte(1);
-                    writer.Byte(Convert.ToBoolean(value) ? 1 : 0);
                     break;
                 default:
                     if (isNull) { writer.Byte(0); break; }

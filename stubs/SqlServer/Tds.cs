@@ -12,7 +12,7 @@ namespace SqlServerStandIn
     /// </summary>
     internal sealed class TdsMessage
     {
-        public const byte SqlBatch = 0x01, Rpc = 0x03, Reply = 0x04, Attention = 0x06, Login7 = 0x10, PreLogin = 0x12;
+        public const byte SqlBatch = 0x01, Rpc = 0x03, Reply = 0x04, Login7 = 0x10, PreLogin = 0x12;
 
         public byte Type;
         public byte[] Data;
@@ -189,41 +189,26 @@ namespace SqlServerStandIn
                     Byte();
                     value = Byte() == 0 ? (object)DBNull.Value : new Guid(Bytes(16));
                     break;
-                case 0x26: // int, tinyint, smallint, bigint
+                case 0x26: // int, tinyint, smallint
                     Byte();
                     value = Integer(Byte());
                     break;
-                case 0x68: // bit
+                case 0x6D: // float
                     Byte();
-                    value = Byte() == 0 ? (object)DBNull.Value : Byte() != 0;
+                    value = Byte() == 0 ? DBNull.Value : (object)BitConverter.ToDouble(Bytes(8), 0);
                     break;
-                case 0x6D: // float, real
+                case 0x6F: // datetime
                     Byte();
-                    int floatLength = Byte();
-                    value = floatLength == 0 ? DBNull.Value
-                        : floatLength == 4 ? (object)(double)BitConverter.ToSingle(Bytes(4), 0) : BitConverter.ToDouble(Bytes(8), 0);
-                    break;
-                case 0x6F: // datetime, smalldatetime
-                    Byte();
-                    int dateLength = Byte();
-                    if (dateLength == 8)
-                    {
-                        int days = Int();
-                        uint ticks = (uint)Int();
-                        value = new DateTime(1900, 1, 1).AddDays(days).AddMilliseconds(Math.Round(ticks / 0.3));
-                    }
-                    else if (dateLength == 4)
-                    {
-                        int days = UShort();
-                        value = new DateTime(1900, 1, 1).AddDays(days).AddMinutes(UShort());
-                    }
-                    else
+                    if (Byte() == 0)
                     {
                         value = DBNull.Value;
+                        break;
                     }
+                    int days = Int();
+                    uint ticks = (uint)Int();
+                    value = new DateTime(1900, 1, 1).AddDays(days).AddMilliseconds(Math.Round(ticks / 0.3));
                     break;
                 case 0xE7: // nvarchar
-                case 0xEF: // nchar
                     ushort maxLength = UShort();
                     Bytes(5); // collation
                     value = maxLength == 0xFFFF ? Plp() : Text(UShort());
@@ -241,8 +226,7 @@ namespace SqlServerStandIn
                 case 0: return DBNull.Value;
                 case 1: return Byte();
                 case 2: return (short)UShort();
-                case 4: return Int();
-                default: return BitConverter.ToInt64(Bytes(8), 0);
+                default: return Int();
             }
         }
 

@@ -129,11 +129,6 @@ namespace SqlServerStandIn
                         case TdsMessage.Rpc:
                             Reply(ExecuteRpc(new TdsReader(message.Data)));
                             break;
-                        case TdsMessage.Attention:
-                            TdsWriter attention = new TdsWriter();
-                            attention.Done(0xFD, 0x20, 0, 0);
-                            Reply(attention);
-                            break;
                     }
                 }
                 if (_database != null)
