@@ -21,7 +21,6 @@ namespace Cyriza.WinApp.GrowthCurve
     {
         private WordprocessingDocument _document;
         private string _fileName;
-        private bool _shown;
 
         #region 构造函数
         public CreateWordDoc(String dotFileName, Boolean visible) {
@@ -50,11 +49,10 @@ namespace Cyriza.WinApp.GrowthCurve
         /// Showing saves and closes the document, so the program that opens it can write to it.
         /// </summary>
         public void SetDocVisible(Boolean visible) {
-            if (visible && !_shown)
+            if (visible && _document != null)
             {
                 _document.Dispose();
                 _document = null;
-                _shown = true;
                 Process.Start(_fileName);
             }
         }
