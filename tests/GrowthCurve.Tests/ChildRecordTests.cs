@@ -21,13 +21,7 @@ namespace GrowthCurve.Tests
             try
             {
                 VisitCardCollectionModel cards = new VisitCardCollectionModel(DALHelper.GetVisitCardsDAL(_config));
-                VisitCardModel card = new VisitCardModel();
-                card.ChildID = child.ID;
-                card.MeasureDate = DateTime.Today;
-                card.Weight = 12.2;
-                card.Height = 86.5;
-                card.IsStanding = 1;
-                card.IsOedema = 2;
+                VisitCardModel card = Fixtures.VisitCard(child, DateTime.Today);
                 Assert.Equal(1, cards.AddVisitCard(card));
 
                 card.Weight = 12.4;
@@ -58,9 +52,9 @@ namespace GrowthCurve.Tests
                 VisitCardCollectionModel cards = new VisitCardCollectionModel(DALHelper.GetVisitCardsDAL(_config));
                 foreach (int daysAgo in new[] { 10, 300, 100 })
                 {
-                    Assert.Equal(1, cards.AddVisitCard(Card(child, DateTime.Today.AddDays(-daysAgo))));
+                    Assert.Equal(1, cards.AddVisitCard(Fixtures.VisitCard(child, DateTime.Today.AddDays(-daysAgo))));
                 }
-                Assert.Equal(1, cards.AddVisitCard(Card(other, DateTime.Today)));
+                Assert.Equal(1, cards.AddVisitCard(Fixtures.VisitCard(other, DateTime.Today)));
 
                 cards.LoadVisitCards(child.ID, child);
                 Pump.UntilLoaded(() => cards.State);
@@ -85,17 +79,6 @@ namespace GrowthCurve.Tests
                 children.DeleteChild(child);
                 children.DeleteChild(other);
             }
-        }
-
-        private static VisitCardModel Card(ChildModel child, DateTime date)
-        {
-            VisitCardModel card = new VisitCardModel();
-            card.ChildID = child.ID;
-            card.MeasureDate = date;
-            card.Weight = 11.5;
-            card.IsStanding = 1;
-            card.IsOedema = 2;
-            return card;
         }
 
         [Fact]

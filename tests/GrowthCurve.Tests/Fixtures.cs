@@ -32,5 +32,20 @@ namespace GrowthCurve.Tests
             children.AddChild(child);
             return child;
         }
+
+        /// <summary>
+        /// A visit of the child on the given day, measured standing, without oedema.
+        /// </summary>
+        public static VisitCardModel VisitCard(ChildModel child, DateTime date)
+        {
+            VisitCardModel card = new VisitCardModel();
+            card.ChildID = child.ID;
+            card.MeasureDate = date;
+            card.Weight = 12.2;
+            card.Height = 86.5;
+            card.IsStanding = 1;
+            card.IsOedema = 2;
+            return card;
+        }
     }
 }

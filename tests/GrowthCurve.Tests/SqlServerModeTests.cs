@@ -101,13 +101,7 @@ namespace GrowthCurve.Tests
                 child.EndEdit();
 
                 VisitCardCollectionModel cards = new VisitCardCollectionModel(DALHelper.GetVisitCardsDAL(_config));
-                VisitCardModel card = new VisitCardModel();
-                card.ChildID = child.ID;
-                card.MeasureDate = DateTime.Today;
-                card.Weight = 12.2;
-                card.Height = 86.5;
-                card.IsStanding = 1;
-                card.IsOedema = 2;
+                VisitCardModel card = Fixtures.VisitCard(child, DateTime.Today);
                 Assert.Equal(1, cards.AddVisitCard(card));
                 cards.LoadVisitCards(child.ID, child);
                 Pump.UntilLoaded(() => cards.State);
