@@ -38,6 +38,7 @@ namespace Cyriza.WinApp.GrowthCurve
             }
 
             food.BeginEdit();
+            _food = food;
 
             MainCategoryComboBox.ItemsSource = _dictionary.GetMainCategoryView();
             DataContext = food;
@@ -46,8 +47,6 @@ namespace Cyriza.WinApp.GrowthCurve
             {
                 this.Title = "修改食物 " + food.FoodName + " 的营养素";
             }
-
-            _food = food;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
