@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 
 namespace SqlServerStandIn
 {
@@ -53,20 +52,19 @@ namespace SqlServerStandIn
         private void SetType(string declared)
         {
             declared = (declared ?? "").ToLowerInvariant();
-            Match text = Regex.Match(declared, @"^n?(var)?char\((\d+)\)");
             if (declared == "uniqueidentifier") { Type = Guid; Size = 16; }
             else if (declared == "tinyint") { Type = Int; Size = 1; }
             else if (declared == "smallint") { Type = Int; Size = 2; }
-            else if (declared == "int" || declared == "integer") { Type = Int; Size = 4; }
-            else if (declared == "float" || declared == "real" || declared == "double") { Type = Float; Size = 8; }
+            else if (declared == "int") { Type = Int; Size = 4; }
+            else if (declared == "float") { Type = Float; Size = 8; }
             else if (declared == "datetime") { Type = DateTime; Size = 8; }
-            else if (text.Success) { Type = NVarChar; Size = Math.Min(8000, int.Parse(text.Groups[2].Value) * 2); }
-            else if (declared.Contains("char") || declared.Contains("text")) { Type = NVarChar; Size = 8000; }
+            else if (declared == "nvarchar") { Type = NVarChar; Size = 8000; }
         }
 
         /// <summary>
         /// A column of no declared type (an expression such as Count(*) or Max(...)) takes the type
-        /// of its first value; whole numbers come back as int, as SQL Server gives them.
+        /// of its first value: a whole number comes back as int, as SQL Server gives it, and no
+        /// value (Max over no rows) as a NULL nvarchar.
         /// </summary>
         public static void Settle(List<Column> columns, List<object[]> rows)
         {
@@ -77,10 +75,7 @@ namespace SqlServerStandIn
                     continue;
                 }
                 object value = rows.Select(row => row[i]).FirstOrDefault(v => v != null && !(v is DBNull));
-                if (value is long || value is int || value is short || value is byte) { columns[i].Type = Int; columns[i].Size = 4; }
-                else if (value is double) { columns[i].Type = Float; columns[i].Size = 8; }
-                else if (value is System.DateTime) { columns[i].Type = DateTime; columns[i].Size = 8; }
-                else if (value is System.Guid) { columns[i].Type = Guid; columns[i].Size = 16; }
+                if (value is long) { columns[i].Type = Int; columns[i].Size = 4; }
                 else { columns[i].Type = NVarChar; columns[i].Size = 8000; }
             }
         }

@@ -254,7 +254,7 @@ namespace SqlServerStandIn
                     }
                     catch (Exception ex)
                     {
-                        writer.Error(ErrorNumber(ex), 1, 16, ex.Message, ServerName);
+                        writer.Error(50000, 1, 16, ex.Message, ServerName);
                         writer.Done(done, (ushort)(TdsWriter.DoneError | (rpc ? TdsWriter.DoneMore : 0)), 0, 0);
                         failed = true;
                         break;
@@ -361,21 +361,6 @@ namespace SqlServerStandIn
                     }
                     writer.Done(done, (ushort)(TdsWriter.DoneMore | TdsWriter.DoneCount), TdsWriter.CmdSelect, rows.Count);
                 }
-            }
-
-            /// <summary>
-            /// SQL Server's numbers for the errors SQLite reports.
-            /// </summary>
-            private static int ErrorNumber(Exception ex)
-            {
-                string message = ex.Message;
-                if (message.Contains("no such table")) return 208;
-                if (message.Contains("no such column")) return 207;
-                if (message.Contains("UNIQUE constraint") || message.Contains("PRIMARY KEY")) return 2627;
-                if (message.Contains("FOREIGN KEY")) return 547;
-                if (message.Contains("NOT NULL constraint")) return 515;
-                if (message.Contains("syntax error")) return 102;
-                return 50000;
             }
 
             /// <summary>
