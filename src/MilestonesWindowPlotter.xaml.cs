@@ -13,6 +13,8 @@ namespace Cyriza.WinApp.GrowthCurve
     /// </summary>
     public partial class MilestonesWindowPlotter : UserControl
     {
+        private ConfigModel _config;
+
         /// <summary>
         /// Drawing happens only on a DataContext change to a valid state or on a resize. Loaded
         /// only sets the lock overlay.
@@ -20,6 +22,12 @@ namespace Cyriza.WinApp.GrowthCurve
         public MilestonesWindowPlotter()
         {
             InitializeComponent();
+        }
+
+        internal ConfigModel Config
+        {
+            get { return _config; }
+            set { _config = value; }
         }
 
         private void MilestonesWindowPlotterUI_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -633,8 +641,6 @@ namespace Cyriza.WinApp.GrowthCurve
         /// A MilestonesWindowForm host supplies a config. Any other host, or no window at all,
         /// yields the config handed in through Config (the printed chart), else null.
         /// </summary>
-        internal ConfigModel Config { get; set; }
-
         private ConfigModel GetConfig()
         {
             Window window = Window.GetWindow(this);
@@ -642,7 +648,7 @@ namespace Cyriza.WinApp.GrowthCurve
             {
                 return ((MilestonesWindowForm)window).GetConfig();
             }
-            return Config;
+            return _config;
         }
     }
 }
