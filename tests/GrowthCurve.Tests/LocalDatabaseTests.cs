@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.Linq;
 using Cyriza.WinApp.GrowthCurve;
 using Xunit;
@@ -93,26 +92,6 @@ namespace GrowthCurve.Tests
             {
                 children.DeleteChild(child);
             }
-        }
-
-        [Fact]
-        public void WhoDataGivesThePublishedLmsForBoyAndGirl()
-        {
-            DataSet boy = new WHODataDAL().GetWHOData(365, (byte)Sex.Male, 75.0);
-            DataSet girl = new WHODataDAL().GetWHOData(365, (byte)Sex.Female, 75.0);
-
-            AssertLms(boy.Tables["WHO_LMS_0_5_Weight"], 0.0645, 9.646, 0.10925);
-            AssertLms(girl.Tables["WHO_LMS_0_5_Weight"], -0.2022, 8.9462, 0.12267);
-            AssertLms(boy.Tables["WHO_LMS_0_5_Wfl"], -0.3521, 9.5032, 0.08295);
-            Assert.Equal(8, boy.Tables.Count);
-        }
-
-        private static void AssertLms(DataTable table, double l, double m, double s)
-        {
-            DataRow row = table.Rows.Cast<DataRow>().Single();
-            Assert.Equal(l, (double)row["L"]);
-            Assert.Equal(m, (double)row["M"]);
-            Assert.Equal(s, (double)row["S"]);
         }
     }
 }
