@@ -15,6 +15,7 @@ namespace Cyriza.WinApp.GrowthCurve
     public class ChildrenModel : DataCollectionModel<ChildModel>
     {
         private IChildrenDAL _childrenDAL;
+        private StateObject _lastLoadState;
 
         /// <summary>
         /// The constructor
@@ -134,6 +135,7 @@ namespace Cyriza.WinApp.GrowthCurve
             state.searchKey = searchKey;
             state.searchValue = searchValue;
             state.preciseSearch = preciseSearch;
+            _lastLoadState = state;
             if (ThreadPool.QueueUserWorkItem(LoadChildrenCallback, state))
             {
                 // State becomes Fetching only if the work item was queued. Otherwise the model
@@ -160,6 +162,8 @@ namespace Cyriza.WinApp.GrowthCurve
             {
                 Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, (ThreadStart)delegate
                 {
+                    // Rows of a load that a later LoadChildren has replaced are dropped.
+                    if (stateO != _lastLoadState) return;
                     DataRow dr;
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {

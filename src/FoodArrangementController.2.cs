@@ -20,6 +20,7 @@ namespace Cyriza.WinApp.GrowthCurve
     public class FoodArrangementCollectionModel : DataCollectionModel<FoodArrangementModel>
     {
         private IFoodDAL _foodDAL;
+        private StateObject _lastLoadState;
 
         public FoodArrangementCollectionModel(IFoodDAL foodDAL)
         {
@@ -145,6 +146,7 @@ namespace Cyriza.WinApp.GrowthCurve
 
             StateObject so = new StateObject();
             so.childId = childId;
+            _lastLoadState = so;
            
             //请求后台线程加载食物安排记录
             if (ThreadPool.QueueUserWorkItem(LoadFoodArrangementsCallback, so))
@@ -170,6 +172,9 @@ namespace Cyriza.WinApp.GrowthCurve
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
                 new ThreadStart(delegate()
                 {
+                    // Records of a load that a later LoadFoodArrangements has replaced are
+                    // dropped.
+                    if (so != _lastLoadState) return;
                     for (int i = 0; i < foodArrangementTable.Rows.Count; i++)
                     {
                         DataRow row = foodArrangementTable.Rows[i];

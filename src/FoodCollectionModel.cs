@@ -17,6 +17,7 @@ namespace Cyriza.WinApp.GrowthCurve
             public string foodName;
         }
         private IFoodDAL _foodDAL;
+        private StateObject _lastLoadState;
         public FoodCollectionModel(IFoodDAL foodDAL)
         {
             _foodDAL = foodDAL;
@@ -81,6 +82,7 @@ namespace Cyriza.WinApp.GrowthCurve
             s.sortDirection = sortDirection;
             s.foodCategoryId = foodCategoryId;
             s.foodName = foodName;
+            _lastLoadState = s;
 
             if (ThreadPool.QueueUserWorkItem(new WaitCallback(LoadDataCallback), s))
             {
@@ -168,6 +170,8 @@ namespace Cyriza.WinApp.GrowthCurve
                
                 Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new ThreadStart(delegate()
                 {
+                    // Rows of a load that a later LoadData has replaced are dropped.
+                    if (so != _lastLoadState) return;
                     foreach (FoodModel p in list)
                     {
                         this.Add(p);

@@ -10,6 +10,7 @@ namespace Cyriza.WinApp.GrowthCurve
     public class FoodNutritionModel : DataModel
     {
         private IFoodDAL _foodDAL;
+        private StateObject _lastLoadState;
 
         public FoodNutritionModel(IFoodDAL foodDAL)
         {
@@ -109,6 +110,7 @@ namespace Cyriza.WinApp.GrowthCurve
             StateObject parameter = new StateObject();
             parameter.foodArrangement = foodArrangement;
             parameter.child = child;
+            _lastLoadState = parameter;
 
             // State becomes Fetching only if the work item was actually queued. Otherwise it stays
             // as it was after ClearData.
@@ -321,6 +323,8 @@ namespace Cyriza.WinApp.GrowthCurve
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
             (ThreadStart)(() =>
             {
+                // The results of a load that a later LoadData has replaced are dropped.
+                if (parameter != _lastLoadState) return;
                 // The results are copied into the existing instances, not assigned as new ones.
                 // This keeps bindings that hold Nutrient, NutrientRNI and NutrientUL pointed at
                 // the same objects.

@@ -16,6 +16,7 @@ namespace Cyriza.WinApp.GrowthCurve
     public class FoodPyramidModel : DataModel
     {
         private IFoodDAL _foodDAL;
+        private StateObject _lastLoadState;
 
         #region Fields
 
@@ -631,6 +632,7 @@ namespace Cyriza.WinApp.GrowthCurve
             {
                 foodArrangement = foodArrangement
             };
+            _lastLoadState = state;
 
             // State becomes Fetching only if the work item was actually queued; if queuing fails,
             // State keeps its previous value and no callback will ever set it to Valid.
@@ -783,6 +785,8 @@ namespace Cyriza.WinApp.GrowthCurve
             // means the update waits until pending input and rendering work has been processed.
             Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new ThreadStart(() =>
             {
+                // The amounts of a load that a later LoadData has replaced are dropped.
+                if (stateObject != _lastLoadState) return;
                 // Only the group matching PopulationID is written. An unknown ID writes nothing
                 // but still reaches State = Valid, so the view shows the zeros or stale values
                 // left from earlier.

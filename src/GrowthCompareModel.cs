@@ -12,6 +12,8 @@ namespace Cyriza.WinApp.GrowthCurve
     /// </summary>
     public class GrowthCompareModel : DataModel
     {
+        private StateObject _lastLoadState;
+
         private Double? _wfa_p = null;
         public Double? wfa_p
         {
@@ -162,6 +164,7 @@ namespace Cyriza.WinApp.GrowthCurve
             obj.sex = sex;
             obj.visitCard = visitCard;
             obj.type = type;
+            _lastLoadState = obj;
 
             if (visitCard.Height != null)
                 obj.height = WhoHelper.GetCorrectLengthOrHeight(visitCard.Height.Value, visitCard.IsStanding, days);
@@ -187,6 +190,8 @@ namespace Cyriza.WinApp.GrowthCurve
                 // thread.
                 Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new ThreadStart(delegate()
                 {
+                    // The scores of a load that a later LoadData has replaced are dropped.
+                    if (obj != _lastLoadState) return;
                     // A weight-based score is computed only when IsOedema is not 1; any other
                     // value, including the default 2, allows it.
                     if (visitCard.Weight != null && visitCard.IsOedema != 1)

@@ -16,6 +16,7 @@ namespace Cyriza.WinApp.GrowthCurve
 		#region 元数据字段
         private bool _needLoadBaseData;
         private bool _needLoadGrowthData;
+        private object _lastLoadRequest;
 		private ChildModel _child;
 		private VisitCardModel _visitCard;
 		private ICollectionView _visitCardsView;
@@ -419,7 +420,9 @@ namespace Cyriza.WinApp.GrowthCurve
         {
             // The state moves to Fetching only if the work item was queued. If queuing fails,
             // nothing runs and the state is left unchanged.
-            if (ThreadPool.QueueUserWorkItem(new WaitCallback(LoadDataCallback)))
+            object request = new object();
+            _lastLoadRequest = request;
+            if (ThreadPool.QueueUserWorkItem(new WaitCallback(LoadDataCallback), request))
             {
                 State = ModelState.Fetching;
             }
@@ -457,6 +460,9 @@ namespace Cyriza.WinApp.GrowthCurve
             // the UI thread.
             this.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new ThreadStart(delegate
                 {
+                    // A load that a later LoadData has replaced builds nothing and keeps the
+                    // reload flags for that later load.
+                    if (state != _lastLoadRequest) return;
                     if (_needLoadBaseData)
                     {
                         //计算基础曲线

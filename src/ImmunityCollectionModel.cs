@@ -13,6 +13,7 @@ namespace Cyriza.WinApp.GrowthCurve
     public class ImmunityCollectionModel : DataCollectionModel<ImmunityModel>
     {
         private IImmunityDAL _immunityDAL;
+        private StateObject _lastLoadState;
 
         public ImmunityCollectionModel(IImmunityDAL immunityDAL)
         {
@@ -151,6 +152,7 @@ namespace Cyriza.WinApp.GrowthCurve
             StateObject so = new StateObject();
             so.childId = childId;
             so.planned = planned;
+            _lastLoadState = so;
 
             //请求后台线程加载预防接种
             if (ThreadPool.QueueUserWorkItem(LoadImmunityCallback, so))
@@ -181,6 +183,8 @@ namespace Cyriza.WinApp.GrowthCurve
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
                 new ThreadStart(delegate()
                 {
+                    // Rows of a load that a later LoadImmunity has replaced are dropped.
+                    if (so != _lastLoadState) return;
                     for (int i = 0; i < immunityTable.Rows.Count; i++)
                     {
                         DataRow row = immunityTable.Rows[i];

@@ -15,6 +15,7 @@ namespace Cyriza.WinApp.GrowthCurve
 
         // 数据访问层
         private readonly IMilestonesDAL _milestonesDAL;
+        private StateObject _lastLoadState;
 
         private bool _isChangedSinceLastSave;
 
@@ -528,6 +529,7 @@ namespace Cyriza.WinApp.GrowthCurve
                 childId = childId,
                 child = child
             };
+            _lastLoadState = stateObject;
             // State moves to Fetching only if the work item was actually queued. If queuing fails,
             // nothing loads and the state is left unchanged.
             var loadingDataWorkItemSuccored = ThreadPool.QueueUserWorkItem(LoadDataCallback, stateObject);
@@ -554,6 +556,8 @@ namespace Cyriza.WinApp.GrowthCurve
                 // applied.
                 Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new ThreadStart(delegate()
                 {
+                    // The milestones of a load that a later LoadData has replaced are dropped.
+                    if (obj != _lastLoadState) return;
                     // When the table has no row for this child, every milestone starts as 2, which
                     // is the same "not assessed / not observed" value the setters cascade to, and
                     // all dates are null.
@@ -657,10 +661,8 @@ namespace Cyriza.WinApp.GrowthCurve
 
         public int Update()
         {
-            // The change flag is cleared before the state check, so a call made while not Valid
-            // still clears it, as long as State is Valid at that moment. The method returns 0
-            // without saving when the model is not Valid.
-            SetIsChangedSinceLastSaveState(false);
+            // The change flag is cleared only after the data layer saved the record. The method
+            // returns 0 without saving when the model is not Valid.
             var result = 0;
             if (State != ModelState.Valid)
             {
@@ -707,6 +709,10 @@ namespace Cyriza.WinApp.GrowthCurve
                 WalkingObservedDate,
                 ChildId
             );
+            if (result > 0)
+            {
+                SetIsChangedSinceLastSaveState(false);
+            }
             return result;
         }
         /// <summary>

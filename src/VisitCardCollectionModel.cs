@@ -15,6 +15,7 @@ namespace Cyriza.WinApp.GrowthCurve
     /// in the constructor.
     /// </summary>
     private IVisitCardsDAL _visitCardsDAL;
+    private StateObject _lastLoadState;
     #region Constructing Methods
     public VisitCardCollectionModel(IVisitCardsDAL visitCardsDAL)
       : base()
@@ -104,6 +105,7 @@ namespace Cyriza.WinApp.GrowthCurve
       StateObject loadVisitCardState = new StateObject();
       loadVisitCardState.childId = childId;
       loadVisitCardState.child = child;
+      _lastLoadState = loadVisitCardState;
 
       bool isSuccess = ThreadPool.QueueUserWorkItem(
         new WaitCallback(LoadVisitCardsCallback), loadVisitCardState);
@@ -134,6 +136,8 @@ namespace Cyriza.WinApp.GrowthCurve
             new ThreadStart(
             delegate
             {
+              // Rows of a load that a later LoadVisitCards has replaced are dropped.
+              if (loadVisitCardState != _lastLoadState) return;
               for (Int32 i = 0; i < dt.Rows.Count; i++)
               {
                 DataRow row = dt.Rows[i];
