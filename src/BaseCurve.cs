@@ -31,7 +31,8 @@ namespace Cyriza.WinApp.GrowthCurve
 
         public static readonly DependencyProperty CurveSegmentProperty =
             DependencyProperty.Register("CurveSegment", typeof(List<BaseCurveSegment>),
-            typeof(BaseCurve), new PropertyMetadata(null));
+            typeof(BaseCurve), new FrameworkPropertyMetadata(null,
+            FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.AffectsMeasure));
 
         /// <summary>
         /// 获取一个 <see cref="System.Windows.Media.Geometry"/> 定义形状的形状。

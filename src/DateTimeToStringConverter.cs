@@ -22,8 +22,8 @@ namespace Cyriza.WinApp.GrowthCurve
             // text.
             if (date != DateTime.MinValue)
             {
-                // "hh" is the 12-hour clock with no AM/PM marker, so 14:05 shows as 02:05.
-                return date.ToString("yyyy/MM/dd hh:mm:ss");
+                // "HH" is the 24-hour clock, so 14:05 shows as 14:05.
+                return date.ToString("yyyy/MM/dd HH:mm:ss");
             }
             return string.Empty;
         }

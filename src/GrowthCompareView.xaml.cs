@@ -52,6 +52,10 @@ namespace Cyriza.WinApp.GrowthCurve
         /// </summary>
         public void SetChild(ChildModel child)
         {
+            if (_child != null)
+            {
+                _child.PropertyChanged -= new PropertyChangedEventHandler(Child_PropertyChanged);
+            }
             _child = child;
             if (_child != null)
             {
@@ -92,6 +96,10 @@ namespace Cyriza.WinApp.GrowthCurve
         /// </summary>
         private void GrowthCompareUI_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (_visitCard != null)
+            {
+                _visitCard.PropertyChanged -= new PropertyChangedEventHandler(VisitCard_PropertyChanged);
+            }
             _visitCard = this.DataContext as VisitCardModel;
 
             //刷新数据

@@ -16,6 +16,11 @@ namespace Cyriza.WinApp.GrowthCurve
 
         private void GrowthCurvePlotterUI_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            GrowthCurveModel oldModel = e.OldValue as GrowthCurveModel;
+            if (oldModel != null)
+            {
+                oldModel.PropertyChanged -= GrowthCurveModel_PropertyChanged;
+            }
             GrowthCurveModel model = (GrowthCurveModel)this.DataContext;
 
             if (model != null)

@@ -22,13 +22,13 @@ namespace Cyriza.WinApp.GrowthCurve
                 DateTime MeasureDate, BirthDate;
                 String Age = String.Empty;
 
-                if (DateTime.TryParse(values[0].ToString(), out MeasureDate))
+                if (DateTime.TryParse(System.Convert.ToString(values[0]), out MeasureDate))
                 {
                     output = MeasureDate.ToShortDateString();
 
                     // If the birth date does not parse, Age stays empty and the output becomes
                     // "date ()".
-                    if (DateTime.TryParse(values[1].ToString(), out BirthDate))
+                    if (DateTime.TryParse(System.Convert.ToString(values[1]), out BirthDate))
                     {
                         Age = WhoHelper.CalculateAge(MeasureDate, BirthDate);
                     }

@@ -28,7 +28,7 @@ namespace Cyriza.WinApp.GrowthCurve
                 byte nl = 2;
                 // Month age must fit in a byte, so 0 to 255; a value such as 300 or -1 gives gray.
                 if (!byte.TryParse(values[0].ToString(), out nl)) {
-                    return color;
+                    return new SolidColorBrush(color);
                 }
                 DateTime? gainedDate = null;
                 DateTime measureDate;
@@ -39,7 +39,7 @@ namespace Cyriza.WinApp.GrowthCurve
                 }
                 catch 
                 {
-                    return color;
+                    return new SolidColorBrush(color);
                 }
                 if (DateTime.TryParse(values[1].ToString(), out measureDate))
                 {

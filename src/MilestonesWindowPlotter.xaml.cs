@@ -16,8 +16,8 @@ namespace Cyriza.WinApp.GrowthCurve
         private ConfigModel _config;
 
         /// <summary>
-        /// Drawing happens only on a DataContext change to a valid state or on a resize. Loaded
-        /// only sets the lock overlay.
+        /// Drawing happens on a DataContext change, on a change of its State to Valid, or on a
+        /// resize. Loaded only sets the lock overlay.
         /// </summary>
         public MilestonesWindowPlotter()
         {
@@ -34,10 +34,21 @@ namespace Cyriza.WinApp.GrowthCurve
         {
             // This hard cast throws if DataContext is set to anything other than a
             // MilestonesWindowModel. A null DataContext is allowed and skipped.
+            MilestonesWindowModel oldModel = e.OldValue as MilestonesWindowModel;
+            if (oldModel != null)
+            {
+                oldModel.PropertyChanged -= new PropertyChangedEventHandler(MilestonesWindowModel_PropertyChanged);
+            }
             MilestonesWindowModel model = (MilestonesWindowModel)this.DataContext;
             if (model != null)
             {
                 model.PropertyChanged += new PropertyChangedEventHandler(MilestonesWindowModel_PropertyChanged);
+            }
+            // Once laid out, a model that is already Valid is drawn now and any other state leaves
+            // the canvas empty; before that, the first SizeChanged draws it.
+            if (this.IsLoaded)
+            {
+                CreateMilestonesWindow();
             }
         }
 

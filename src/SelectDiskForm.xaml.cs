@@ -32,9 +32,9 @@ namespace Cyriza.WinApp.GrowthCurve
             {
                 if (!String.IsNullOrEmpty(disk.SerialNumber))
                 {
-                    // Capacity format #,#,. divides by 1000 once per trailing comma. Example:
-                    // 500107862016 shows as about 500,107,862 followed by G.
-                    string content = String.Format("{0} ({1:#,#,.#}G) {2}", disk.ModuleNumber, disk.Capacity, disk.SerialNumber);
+                    // Capacity format #,#,,,. divides by 1000 once per trailing comma. Example:
+                    // 500107862016 shows as 500.1 followed by G.
+                    string content = String.Format("{0} ({1:#,#,,,.#}G) {2}", disk.ModuleNumber, disk.Capacity, disk.SerialNumber);
                     RadioButton button = CreateRadioButton("DiskGroupRadioButton", content, disk.SerialNumber, first);
                     
                     RadioStackPanel.Children.Add(button);
