@@ -211,7 +211,10 @@ namespace Cyriza.WinApp.GrowthCurve
                         newPoint.Y = yStartPixel - (point.Y - yMinValue) * yUnitPixel;
                         segment.Points.Add(newPoint);
                         if (!isFirstSegmentHasStart)
+                        {
                             segment.HasStartPoint = true;
+                            isFirstSegmentHasStart = true;
+                        }
                     }
                 }
                 if (segment.Points.Count > 0)

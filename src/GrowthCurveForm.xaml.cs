@@ -227,6 +227,13 @@ namespace Cyriza.WinApp.GrowthCurve
                 secondControlPoints = new Point[0];
                 return;
             }
+            // Two knots give one span, the straight line between them.
+            if (n == 1)
+            {
+                firstControlPoints = new Point[] { new Point((2 * knots[0].X + knots[1].X) / 3, (2 * knots[0].Y + knots[1].Y) / 3) };
+                secondControlPoints = new Point[] { new Point(2 * firstControlPoints[0].X - knots[0].X, 2 * firstControlPoints[0].Y - knots[0].Y) };
+                return;
+            }
 
             // Calculate first Bezier control points
             // Right hand side vector
@@ -238,7 +245,7 @@ namespace Cyriza.WinApp.GrowthCurve
             // The first and last rows have different coefficients from the interior rows (4 and 2
             // between the knots), which gives the natural end conditions of the open spline.
             rhs[0] = knots[0].X + 2 * knots[1].X;
-            rhs[n - 1] = 3 * knots[n - 1].X;
+            rhs[n - 1] = (8 * knots[n - 1].X + knots[n].X) / 2.0;
 
 
             // Get first control points X-values
@@ -247,7 +254,7 @@ namespace Cyriza.WinApp.GrowthCurve
             for (int i = 1; i < n - 1; ++i)
                 rhs[i] = 4 * knots[i].Y + 2 * knots[i + 1].Y;
             rhs[0] = knots[0].Y + 2 * knots[1].Y;
-            rhs[n - 1] = 3 * knots[n - 1].Y;
+            rhs[n - 1] = (8 * knots[n - 1].Y + knots[n].Y) / 2.0;
 
 
             // Get first control points Y-values
@@ -277,8 +284,8 @@ namespace Cyriza.WinApp.GrowthCurve
         /// <returns>Solution vector.</returns>
         private static double[] GetFirstControlPoints(double[] rhs)
         {
-            // Thomas algorithm with diagonal 2 at both ends and 4 inside, and 1 off the diagonal;
-            // it runs in O(n).
+            // Thomas algorithm with diagonal 2 at the first row, 3.5 at the last and 4 inside, and 1
+            // off the diagonal; it runs in O(n).
             int n = rhs.Length;
             double[] x = new double[n]; // Solution vector.
             double[] tmp = new double[n]; // Temp workspace.
@@ -288,7 +295,7 @@ namespace Cyriza.WinApp.GrowthCurve
             for (int i = 1; i < n; i++) // Decomposition and forward substitution.
             {
                 tmp[i] = 1 / b;
-                b = (i < n - 1 ? 4.0 : 2.0) - tmp[i];
+                b = (i < n - 1 ? 4.0 : 3.5) - tmp[i];
                 x[i] = (rhs[i] - x[i - 1]) / b;
             }
             for (int i = 1; i < n; i++)

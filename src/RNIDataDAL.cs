@@ -1,4 +1,5 @@
 using System.Data;
+using System.Globalization;
 using System.Data.SqlServerCe;
 
 namespace Cyriza.WinApp.GrowthCurve
@@ -26,7 +27,7 @@ namespace Cyriza.WinApp.GrowthCurve
             // years gives 2 for energy and 1 for elements.
             double ageRNI = GetEnergyRNIAge(age);
             string sql = "Select * From EnergyRNI Where " +
-                " energy_iGroup=" + group.ToString() + " And energy_iAge=" + ageRNI.ToString() +
+                " energy_iGroup=" + group.ToString() + " And energy_iAge=" + ageRNI.ToString(CultureInfo.InvariantCulture) +
                 " And energy_iSex=" + sex.ToString();
             // Null pal or pregnancy omits that filter, so rows for every value of it are returned.
             if (pal != null)
@@ -40,7 +41,7 @@ namespace Cyriza.WinApp.GrowthCurve
             DataSet ds = SelectTable(sql, "EnergyRNI");
             ageRNI = GetElementsRNIAge(age);
             sql = "Select * From ElementsRNI Where " +
-                " erni_iGroup=" + group.ToString() + " And erni_iAge=" + ageRNI.ToString() +
+                " erni_iGroup=" + group.ToString() + " And erni_iAge=" + ageRNI.ToString(CultureInfo.InvariantCulture) +
                 " And erni_iSex=" + sex.ToString();
             if (pregnancy != null)
             {
@@ -48,7 +49,7 @@ namespace Cyriza.WinApp.GrowthCurve
             }
             ds = SelectTable(sql, "ElementsRNI", ds);
             sql = "Select * From VitaminsRNI Where " +
-                " vrni_iGroup=" + group.ToString() + " And vrni_iAge=" + ageRNI.ToString() +
+                " vrni_iGroup=" + group.ToString() + " And vrni_iAge=" + ageRNI.ToString(CultureInfo.InvariantCulture) +
                 " And vrni_iSex=" + sex.ToString();
             if (pregnancy != null)
             {
@@ -58,7 +59,7 @@ namespace Cyriza.WinApp.GrowthCurve
 
             // The UL query reuses the element age group and ignores pregnancy.
             sql = "Select * From MicronutrientsUL Where " +
-                " mul_iGroup=" + group.ToString() + " And mul_iAge=" + ageRNI.ToString() +
+                " mul_iGroup=" + group.ToString() + " And mul_iAge=" + ageRNI.ToString(CultureInfo.InvariantCulture) +
                 " And mul_iSex=" + sex.ToString();
             ds = SelectTable(sql, "MicronutrientsUL", ds);
             return ds;

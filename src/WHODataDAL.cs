@@ -1,4 +1,5 @@
 using System.Data;
+using System.Globalization;
 using System.Data.SqlClient;
 using System.Data.SqlServerCe;
 
@@ -60,9 +61,9 @@ namespace Cyriza.WinApp.GrowthCurve
         private void SelectWHOData(string columnName, double height, byte sex, string tableName, DataSet ds)
         {
             // The value is formatted to one decimal to match table rows. For example, 75.34
-            // becomes "75.3" and 0.4 becomes ".4". The format follows the current culture, so a
-            // comma decimal separator would break the SQL.
-            string strSql = "Select * From " + tableName + " Where " + columnName + "=" + height.ToString("#.0") +
+            // becomes "75.3" and 0.4 becomes ".4". The invariant culture keeps the point as the
+            // decimal separator whatever the user's culture.
+            string strSql = "Select * From " + tableName + " Where " + columnName + "=" + height.ToString("#.0", CultureInfo.InvariantCulture) +
                 " And Sex=" + sex.ToString();
             SelectTable(strSql, tableName, ds);
         }
