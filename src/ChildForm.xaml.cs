@@ -98,11 +98,11 @@ namespace Cyriza.WinApp.GrowthCurve
 
                 if (result > 0)
                 {
-                    if (!string.IsNullOrEmpty(this._newImageFileName))
+                    if (!string.IsNullOrEmpty(this._newImageFileName) || chi.ImageName == null)
                     {
-                        // After a successful update with a newly chosen image, the previous image
-                        // file is deleted; it is read from the pre-edit state because ImageName
-                        // already holds the new name.
+                        // After a successful update with a newly chosen or a deleted image, the
+                        // previous image file is deleted; it is read from the pre-edit state
+                        // because ImageName already holds the new name.
                         object oldImageName = chi.GetValueFromOldState("ImageName");
                         string fileName = oldImageName == null ? null : oldImageName.ToString();
 
@@ -174,10 +174,6 @@ namespace Cyriza.WinApp.GrowthCurve
 
                     if (!System.IO.Directory.Exists(imagePath)) System.IO.Directory.CreateDirectory(imagePath);
 
-                    // Picking a second image in the same session deletes the first copy, so at
-                    // most one unsaved image file exists at a time.
-                    GrowthCurveHelper.DeleteImageFile(this._newImageFileName);
-
                     string extensionName = System.IO.Path.GetExtension(dlg.FileName);
                     // The stored name is a new Guid plus the original extension, e.g. "photo.png"
                     // becomes "<guid>.png", avoiding name clashes.
@@ -186,6 +182,10 @@ namespace Cyriza.WinApp.GrowthCurve
                     string sourcefile = imagePath + extensionName;
 
                     System.IO.File.Copy(dlg.FileName, sourcefile, true);
+
+                    // Picking a second image in the same session deletes the first copy, so at
+                    // most one unsaved image file exists at a time.
+                    GrowthCurveHelper.DeleteImageFile(this._newImageFileName);
 
                     chi.ImageName = extensionName;
                     this._newImageFileName = extensionName;
@@ -211,9 +211,10 @@ namespace Cyriza.WinApp.GrowthCurve
         private void DeleteChildImageMenuItem_Click(object sender, RoutedEventArgs e)
         {
             ChildModel chi = this.DataContext as  ChildModel;
-            // The file is deleted at once, before OK; cancelling an edit restores the old
-            // ImageName but not the file.
-            GrowthCurveHelper.DeleteImageFile(chi.ImageName);
+            // Only an image copied in this session is deleted at once; the saved image is deleted
+            // when OK saves the edit, so cancelling keeps it.
+            GrowthCurveHelper.DeleteImageFile(this._newImageFileName);
+            this._newImageFileName = null;
 
             chi.ImageName = null;
         }
@@ -238,10 +239,13 @@ namespace Cyriza.WinApp.GrowthCurve
             bool b = this.DialogResult.HasValue ? this.DialogResult.Value : false;
 
             // Only edits of an existing child are rolled back here; a new child's model is simply
-            // discarded.
-            if (this._child != null && b == false)
+            // discarded. An image copied in this session is deleted in both modes.
+            if (b == false)
             {
-                this._child.CancelEdit();
+                if (this._child != null)
+                {
+                    this._child.CancelEdit();
+                }
 
                 GrowthCurveHelper.DeleteImageFile(this._newImageFileName);
             }

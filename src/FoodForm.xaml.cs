@@ -56,8 +56,8 @@ namespace Cyriza.WinApp.GrowthCurve
             // before the sub list can load.
             int parentId = 10;
 
-            // Substring(0, 2) throws if the category ID has fewer than two characters.
-            if (int.TryParse(_food.FoodCategoryId.ToString().Substring(0, 2), out parentId) && parentId == 0)
+            // A one-digit category ID is padded to two digits first, so 0 gives 0 and falls back.
+            if (int.TryParse(_food.FoodCategoryId.ToString().PadLeft(2, '0').Substring(0, 2), out parentId) && parentId == 0)
             {
                 parentId = 10;
             }

@@ -619,9 +619,7 @@ namespace Cyriza.WinApp.GrowthCurve
                     {
                         rni.Energy = rni.Energy * (double)weight;
                     }
-                    // Energy_KJ and Protein_Upper are multiplied under the Energy and Protein
-                    // checks; a null in either just stays null through nullable arithmetic.
-                    if (rni.Energy != null)
+                    if (rni.Energy_KJ != null)
                     {
                         rni.Energy_KJ = rni.Energy_KJ * (double)weight;
                     }
@@ -629,7 +627,7 @@ namespace Cyriza.WinApp.GrowthCurve
                     {
                         rni.Protein = rni.Protein * (double)weight;
                     }
-                    if (rni.Protein != null)
+                    if (rni.Protein_Upper != null)
                     {
                         rni.Protein_Upper = rni.Protein_Upper * (double)weight;
                     }

@@ -408,6 +408,7 @@ namespace Cyriza.WinApp.GrowthCurve
             this.Niacin = source.Niacin;
             this.Vitc = source.Vitc;
             this.Vite = source.Vite;
+            this.A_Vite = source.A_Vite;
             this.Ca = source.Ca;
             this.P = source.P;
             this.K = source.K;
