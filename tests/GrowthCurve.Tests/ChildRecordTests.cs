@@ -56,8 +56,11 @@ namespace GrowthCurve.Tests
                 }
                 Assert.Equal(1, cards.AddVisitCard(Fixtures.VisitCard(other, DateTime.Today)));
 
+                // The other child's load, replaced before it posts its rows, adds none.
+                cards.LoadVisitCards(other.ID, other);
                 cards.LoadVisitCards(child.ID, child);
                 Pump.UntilLoaded(() => cards.State);
+                Pump.For(500);
                 Assert.Equal(new[] { 300, 100, 10 }.Select(d => DateTime.Today.AddDays(-d)),
                     cards.Select(c => c.MeasureDate).OrderBy(d => d));
                 Assert.All(cards, c => Assert.Same(child, c.Child));
@@ -114,8 +117,11 @@ namespace GrowthCurve.Tests
                 Assert.Equal("左上臂", reloaded.Remark);
                 Assert.Equal(1, inPlan.Count(immunity => immunity.Done == 1));
 
+                inPlan.LoadImmunity(child.ID, 1);
                 inPlan.LoadImmunity(other.ID, 1);
                 Pump.UntilLoaded(() => inPlan.State);
+                Pump.For(500);
+                Assert.Equal(21, inPlan.Count);
                 Assert.All(inPlan, immunity => Assert.Equal(2, immunity.Done));
             }
             finally
@@ -247,6 +253,23 @@ namespace GrowthCurve.Tests
             GrowthCurveSegmentPoint visit = chart.GrowthData.Single().Points.Single();
             Assert.Equal(365, visit.X);
             Assert.Equal(11.0, visit.Y);
+        }
+
+        [Fact]
+        public void BandIsDrawnAsTheNaturalSplineThroughItsPoints()
+        {
+            System.Windows.Point[] first, second;
+            BesizerSplineHelper.GetCurveControlPoints(new[] { new System.Windows.Point(0, 0), new System.Windows.Point(1, 1), new System.Windows.Point(2, 0) }, out first, out second);
+            // A symmetric peak: level at the middle point, ends without curvature.
+            Assert.Equal(new[] { 1 / 3.0, 0.5, 4 / 3.0, 1 }.Select(v => Math.Round(v, 9)),
+                new[] { first[0].X, first[0].Y, first[1].X, first[1].Y }.Select(v => Math.Round(v, 9)));
+            Assert.Equal(new[] { 2 / 3.0, 1, 5 / 3.0, 0.5 }.Select(v => Math.Round(v, 9)),
+                new[] { second[0].X, second[0].Y, second[1].X, second[1].Y }.Select(v => Math.Round(v, 9)));
+
+            // Two points are joined by the straight line between them.
+            BesizerSplineHelper.GetCurveControlPoints(new[] { new System.Windows.Point(10, 4), new System.Windows.Point(13, 10) }, out first, out second);
+            Assert.Equal(new System.Windows.Point(11, 6), first.Single());
+            Assert.Equal(new System.Windows.Point(12, 8), second.Single());
         }
 
         private static FoodListItemModel Item(IFoodDAL dal, string foodName, double grams)

@@ -28,8 +28,11 @@ namespace GrowthCurve.Tests
                 Assert.Equal(1, plans.AddFoodArrangement(plan));
                 Assert.Equal(1, plans.AddFoodArrangement(Plan(other, "粳米(标一)")));
 
+                // The other child's load, replaced before it posts its plans, adds none.
+                plans.LoadFoodArrangements(other.ID);
                 plans.LoadFoodArrangements(child.ID);
                 Pump.UntilLoaded(() => plans.State);
+                Pump.For(500);
                 FoodArrangementModel loaded = plans.Single();
                 loaded.BeginEdit();
                 loaded.FoodList.Single(f => f.FoodName == "牛乳").FoodGram = 300;
@@ -102,7 +105,11 @@ namespace GrowthCurve.Tests
             ChildModel child = Fixtures.SavedChild(children);
             try
             {
-                Assert.Contains(food.ID, Search(foods, NutrientsSearchMode.FoodName, name: "米糕").Select(f => f.ID));
+                // A search replaced before it posts its rows adds none.
+                foods.LoadData(NutrientsSearchMode.FoodCategory, NutrientsSortName.Energy, NutrientsSortDirection.Ascending, cereals, "");
+                Search(foods, NutrientsSearchMode.FoodName, name: "米糕");
+                Pump.For(500);
+                Assert.Equal(food.ID, foods.Single().ID);
                 Assert.Contains(food.ID, Search(foods, NutrientsSearchMode.FoodCategory, category: cereals).Select(f => f.ID));
                 Assert.Equal(food.ID, Search(foods, NutrientsSearchMode.Nutrient, direction: NutrientsSortDirection.Descending).First().ID);
                 Assert.Equal(food.ID, Search(foods, NutrientsSearchMode.Nutrient, direction: NutrientsSortDirection.Ascending).Last().ID);
@@ -125,6 +132,24 @@ namespace GrowthCurve.Tests
             finally
             {
                 children.DeleteChild(child);
+            }
+        }
+
+        [Fact]
+        public void InfantReferenceIntakeIsFoundWhateverTheDecimalSeparator()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                // An 8-month infant falls in the 0.5-year rows.
+                DataSet ds = new RNIDataDAL().GetFoodNutrientRNIAndUL(1, 8 / 12.0, 1, null, null);
+                Assert.Equal(95.0, ds.Tables["EnergyRNI"].Rows.Cast<DataRow>().Single()["energy"]);
+                Assert.Single(ds.Tables["ElementsRNI"].Rows.Cast<DataRow>());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 

@@ -52,6 +52,22 @@ namespace GrowthCurve.Tests
         }
 
         [Fact]
+        public void WeightForLengthIsFoundWhateverTheDecimalSeparator()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                DataSet ds = new WHODataDAL().GetWHOData(400, 1, 76.7);
+                Assert.Equal(9.8392, (double)ds.Tables["WHO_LMS_0_5_Wfl"].Rows.Cast<DataRow>().Single()["M"], 4);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void AssessmentTextsFollowTheZscoreBands()
         {
             Assert.Equal("正常", WhoHelper.GetWFAAssessmentByZscore(0.5));

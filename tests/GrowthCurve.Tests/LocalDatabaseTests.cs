@@ -46,6 +46,11 @@ namespace GrowthCurve.Tests
                 Assert.Equal(child.ID, FindOne(children, "Name", "王小明", "1"));
                 Assert.Equal(child.ID, FindOne(children, "Number", "0917", "2"));
                 Assert.Equal(child.ID, FindOne(children, "BirthDate", "2010/3/5", "1"));
+                // A search replaced before it posts its rows adds none.
+                children.LoadChildren("Name", "", "1");
+                Assert.Equal(child.ID, FindOne(children, "NickName", "mingming", "1"));
+                Pump.For(500);
+                Assert.Equal(child.ID, children.Single().ID);
 
                 child.NickName = "Xiaoming";
                 child.BirthDate = new DateTime(2010, 3, 6);

@@ -30,5 +30,15 @@ namespace GrowthCurve.Tests
         {
             Until(() => state() != ModelState.Fetching);
         }
+
+        /// <summary>
+        /// Runs the dispatcher for a while, so that every load started before has posted its
+        /// result.
+        /// </summary>
+        public static void For(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            Until(() => DateTime.Now >= end);
+        }
     }
 }
