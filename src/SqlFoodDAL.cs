@@ -402,7 +402,16 @@ namespace Cyriza.WinApp.GrowthCurve
             sqlCommand.CommandText = @"Select * From FoodNutrition Where food_sCode in (" + string.Join(", ", parameterNames) + @")";
             DataSet dataSet = new DataSet();
             SqlDataAdapter sqlDataAdapter = new SqlDataAdapter(sqlCommand);
-            sqlDataAdapter.Fill(dataSet, "FoodNutrition");
+            // Like SelectTable, a failed query is only logged and leaves the DataSet without the
+            // table.
+            try
+            {
+                sqlDataAdapter.Fill(dataSet, "FoodNutrition");
+            }
+            catch (Exception ex)
+            {
+                Console.Write("Get data from database occurred error: {0}", ex.Message);
+            }
             return dataSet;
         }
 

@@ -188,6 +188,12 @@ namespace GrowthCurve.Tests
                 FoodListItemModel loaded = plans.Single().FoodList.Single();
                 Assert.Equal("测试米糕", loaded.FoodName);
                 Assert.Equal(80, loaded.FoodGram);
+
+                // A server that refuses the login ends the pyramid's load, not the program.
+                FoodPyramidModel pyramid = new FoodPyramidModel(DALHelper.GetFoodDAL(_server.Config("not-the-password")));
+                pyramid.LoadData(plan);
+                Pump.UntilLoaded(() => pyramid.State);
+                Assert.Equal(ModelState.Valid, pyramid.State);
             }
             finally
             {
