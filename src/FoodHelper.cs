@@ -598,8 +598,10 @@ namespace Cyriza.WinApp.GrowthCurve
 
         #region 计算婴幼儿标准
         /// <summary>
-        /// Converts per-kilogram reference intakes into daily totals for the two infant codes only;
-        /// other groups are left unchanged. It overwrites rni, so calling twice scales twice.
+        /// Converts per-kilogram reference intakes into daily totals for the two infant codes only,
+        /// under 12 months, where the reference rows are per kilogram; from 12 months on, and for
+        /// other groups, they are daily totals and are left unchanged. It overwrites rni, so
+        /// calling twice scales twice.
         /// </summary>
         public static void CalculateBabyRNI(FoodNutrientRNIModel rni, int populationGroupId, double? weight, int age, byte sex)
         {
@@ -608,6 +610,10 @@ namespace Cyriza.WinApp.GrowthCurve
             {
                 case 1010: //婴儿  0 - 6 月
                 case 1020://幼儿   6 - 36 月
+                    if (age >= 12)
+                    {
+                        break;
+                    }
                     if (weight == null)
                     {
                         // Without a measured weight the median weight for age and sex from the

@@ -56,6 +56,8 @@ namespace GrowthCurve.Tests
         [Theory]
         // An infant's intake is per kilogram, here of the WHO median weight of an 8-month boy (8.6 kg).
         [InlineData((int)ChildPopulationGroup.腹内12月, 8, null, 95 * 8.6, 1.5 * 8.6, "35%~40%")]
+        // From 12 months the reference rows are daily totals.
+        [InlineData((int)ChildPopulationGroup.腹外1_6岁, 12, null, 1100.0, 35.0, "35%~40%")]
         [InlineData((int)MotherPopulationGroup.孕中期19_49岁, 28, (byte)2, 2500.0, 85.0, "20%~30%")]
         [InlineData((int)MotherPopulationGroup.哺乳期19_49岁, 28, (byte)1, 2600.0, 85.0, "20%~30%")]
         public void ReferenceIntakeFollowsThePlansGroup(int group, int age, byte? pal, double energy, double protein, string fat)
