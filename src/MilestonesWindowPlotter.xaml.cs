@@ -32,13 +32,13 @@ namespace Cyriza.WinApp.GrowthCurve
 
         private void MilestonesWindowPlotterUI_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // This hard cast throws if DataContext is set to anything other than a
-            // MilestonesWindowModel. A null DataContext is allowed and skipped.
             MilestonesWindowModel oldModel = e.OldValue as MilestonesWindowModel;
             if (oldModel != null)
             {
                 oldModel.PropertyChanged -= new PropertyChangedEventHandler(MilestonesWindowModel_PropertyChanged);
             }
+            // This hard cast throws if DataContext is set to anything other than a
+            // MilestonesWindowModel. A null DataContext is allowed and skipped.
             MilestonesWindowModel model = (MilestonesWindowModel)this.DataContext;
             if (model != null)
             {
